@@ -1,0 +1,416 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Xml;
+using LORVIVIO.Base;
+using LORVIVIO.Base.Extensions;
+using LORVIVIO.Base.Logging;
+using LORVIVIO.Editor;
+using LORVIVIO.Editor.Model;
+using LORVIVIO.Metadata.Model.Definitions.Members;
+using LORVIVIO.Metadata.Model.Resources;
+
+namespace LORVIVIO.Metadata.Model.Tunables
+{
+    /// <summary>
+    /// Contains methods for parsing parCodeGen xml that have been serialised to a
+    /// .meta file.
+    /// </summary>
+    public class Vector3Tunable : TunableBase
+    {
+        #region Fields
+        /// <summary>
+        /// The list of components.
+        /// </summary>
+        private float[] _values;
+        #endregion
+
+        #region Constructors
+        /// <summary>
+        /// Initialises a new instance of the <see cref="Vector3Tunable"/> class.
+        /// </summary>
+        public Vector3Tunable(Vector3Member member, ITunableParent parent)
+            : base(member, parent)
+        {
+            _values = new float[3];
+            float[] defaultValues = member.InitialValue;
+            for (int n = 0; n < defaultValues.Length && n < _values.Length; ++n)
+            {
+                _values[n] = defaultValues[n];
+            }
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="Vector3Tunable"/> class.
+        /// </summary>
+        public Vector3Tunable(Vector3Member member, ITunableParent parent, float[] components)
+            : base(member, parent)
+        {
+            if (components.Length != 3)
+            {
+                throw new ArgumentException("Need to have 3 components to initialise a 3d-vector", "components");
+            }
+
+            _values = new float[3];
+            for (int n = 0; n < 3; ++n)
+            {
+                _values[n] = components[n];
+            }
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="Vector3Tunable"/> class.
+        /// </summary>
+        public Vector3Tunable(Vector3Tunable other, ITunableParent parent)
+            : base(other, parent)
+        {
+            _values = new float[3];
+            for (int n = 0; n < other._values.Length && n < _values.Length; ++n)
+            {
+                _values[n] = other._values[n];
+            }
+        }
+
+        /// <summary>
+        /// Initialises a new instance of the <see cref="Vector3Tunable"/> class.
+        /// </summary>
+        public Vector3Tunable(XmlReader reader, Vector3Member member, ITunableParent parent, ILog log)
+            : base(reader, member, parent)
+        {
+            _values = new float[3];
+            float[] defaultValues = member.InitialValue;
+            for (int n = 0; n < defaultValues.Length && n < _values.Length; ++n)
+            {
+                _values[n] = defaultValues[n];
+            }
+
+            Deserialise(reader, log);
+        }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// We know that the member is a vector3member so just now no need to go through the
+        /// owner.
+        /// </summary>
+        public Vector3Member Vector3Member
+        {
+            get
+            {
+                Vector3Member vectorMember = this.Member as Vector3Member;
+                if (vectorMember != null)
+                {
+                    return vectorMember;
+                }
+
+                return new Vector3Member(this.TunableStructure.Definition);
+            }
+        }
+
+        public float X
+        {
+            get { return _values[0]; }
+            set { SetProperty(ref _values[0], value, "X"); }
+        }
+
+        public float Y
+        {
+            get { return _values[1]; }
+            set { SetProperty(ref _values[1], value, "Y"); }
+        }
+
+        public float Z
+        {
+            get { return _values[2]; }
+            set { SetProperty(ref _values[2], value, "Z"); }
+        }
+        #endregion
+
+        #region Methods
+        #region Equals / Clone Methods
+        /// <summary>
+        /// Clone this instance.
+        /// </summary>
+        public Vector3Tunable Clone()
+        {
+            return new Vector3Tunable(this, this.TunableStructure);
+        }
+
+        public override object DeepClone()
+        {
+            return this.Clone();
+        }
+
+        public override bool EqualByValue(ITunable other)
+        {
+            return this.EqualByValue(other as Vector3Tunable);
+        }
+
+        public bool EqualByValue(Vector3Tunable other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+
+            if (this.X != other.X)
+            {
+                return false;
+            }
+
+            if (this.Y != other.Y)
+            {
+                return false;
+            }
+
+            if (this.Z != other.Z)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public bool Equals(Vector3Tunable other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+
+            return object.ReferenceEquals(other, this);
+        }
+
+        public override bool Equals(ITunable other)
+        {
+            return this.Equals(other as Vector3Tunable);
+        }
+        #endregion
+
+        public override void ResetValueToDefaultCore()
+        {
+            Vector3Tunable vectorParent = this.InheritanceParent as Vector3Tunable;
+            if (vectorParent != null)
+            {
+                this.X = vectorParent.X;
+                this.Y = vectorParent.Y;
+                this.Z = vectorParent.Z;
+                return;
+            }
+
+            float[] initialValues = this.Vector3Member.InitialValue;
+            this.X = initialValues[0];
+            this.Y = initialValues[1];
+            this.Z = initialValues[2];
+        }
+
+        public override void Serialise(XmlWriter writer, bool serialiseDefaultTunables)
+        {
+            if (writer == null)
+            {
+                throw new SmartArgumentNullException(() => writer);
+            }
+
+            writer.WriteAttributeString("x", this.GetScalarRepresentation(this.X));
+            writer.WriteAttributeString("y", this.GetScalarRepresentation(this.Y));
+            writer.WriteAttributeString("z", this.GetScalarRepresentation(this.Z));
+        }
+
+        /// <summary>
+        /// Returns a string that represents the current object.
+        /// </summary>
+        /// <returns></returns>
+        public override string ToString()
+        {
+            List<String> valueStrings = new List<string>();
+            valueStrings.Add(this.GetScalarRepresentation(this.X));
+            valueStrings.Add(this.GetScalarRepresentation(this.Y));
+            valueStrings.Add(this.GetScalarRepresentation(this.Z));
+            return String.Join(" ", valueStrings);
+        }
+
+        public override ValidationResult Validate(bool recursive)
+        {
+            ValidationResult result = new ValidationResult();
+            string[] componentNames = { "X", "Y", "Z" };
+            string maximumStr = Vector3Member.Maximum.ToStringInvariant();
+            string minimumStr = Vector3Member.Minimum.ToStringInvariant();
+            float maximum = this.Vector3Member.Maximum;
+            float minimum = this.Vector3Member.Minimum;
+            string errorTemplate = StringTable.GreaterThanMaximum;
+            string errorTemplate2 = StringTable.LessThanMinimum;
+            for (int n = 0; n < _values.Length; n++)
+            {
+                if (_values[n] > maximum)
+                {
+                    string valueStr = _values[n].ToStringInvariant();
+                    string error = errorTemplate.FormatInvariant(valueStr, maximumStr);
+                    result.AddError(componentNames[n], error);
+                }
+                if (_values[n] < minimum)
+                {
+                    string valueStr = _values[n].ToStringInvariant();
+                    string error = errorTemplate2.FormatInvariant(valueStr, minimumStr);
+                    result.AddError(componentNames[n], error);
+                }
+            }
+
+            return result;
+        }
+
+        protected override void InheritanceParentChanged(ITunable oldValue, ITunable newValue)
+        {
+            string[] properties = new string[] { "X", "Y", "Z" };
+            if (oldValue != null)
+            {
+                foreach (string property in properties)
+                {
+                    PropertyChangedEventManager.RemoveHandler(
+                        oldValue, this.OnInheritedValueChanged, property);
+                }
+            }
+
+            Vector3Tunable other = newValue as Vector3Tunable;
+            if (other == null)
+            {
+                throw new NotSupportedException("Only the smae type can be an inheritance parent.");
+            }
+
+            foreach (string property in properties)
+            {
+                PropertyChangedEventManager.AddHandler(other, this.OnInheritedValueChanged, property);
+            }
+
+            if (HasDefaultValue)
+            {
+                _values[0] = other.X;
+                _values[1] = other.Y;
+                _values[2] = other.Z;
+
+                foreach (string property in properties)
+                {
+                    this.NotifyPropertyChanged(property);
+                }
+            }
+        }
+        #endregion
+
+        #region Helper Methods
+        /// <summary>
+        /// Loads the vector components from the metadata file using the specified reader.
+        /// </summary>
+        private void Deserialise(XmlReader reader, ILog log)
+        {
+            if (reader == null)
+            {
+                return;
+            }
+
+            IXmlLineInfo info = reader as IXmlLineInfo;
+            string lineNumber = info.LineNumber.ToStringInvariant();
+            string linePosition = info.LinePosition.ToStringInvariant();
+
+            try
+            {
+                int completedCount = 0;
+                for (int n = 0; n < reader.AttributeCount; ++n)
+                {
+                    reader.MoveToAttribute(n);
+                    string name = reader.LocalName;
+                    string value = reader.Value;
+                    if (String.Equals(name, "x"))
+                    {
+                        TryResult<Single> result = Dictionary.TryTo<Single>(value, _values[0]);
+                        if (!result.Success)
+                        {
+                            string message = StringTable.VectorAttributeParseError;
+                            log.Warning(message, "x", value, lineNumber, linePosition);
+                        }
+
+                        _values[0] = result.Value;
+                        ++completedCount;
+                    }
+                    else if (String.Equals(name, "y"))
+                    {
+                        TryResult<Single> result = Dictionary.TryTo<Single>(value, _values[1]);
+                        if (!result.Success)
+                        {
+                            string message = StringTable.VectorAttributeParseError;
+                            log.Warning(message, "y", value, lineNumber, linePosition);
+                        }
+
+                        _values[1] = result.Value;
+                        ++completedCount;
+                    }
+                    else if (String.Equals(name, "z"))
+                    {
+                        TryResult<Single> result = Dictionary.TryTo<Single>(value, _values[2]);
+                        if (!result.Success)
+                        {
+                            string message = StringTable.VectorAttributeParseError;
+                            log.Warning(message, "z", value, lineNumber, linePosition);
+                        }
+
+                        _values[2] = result.Value;
+                        ++completedCount;
+                    }
+                    else
+                    {
+                        string message = StringTable.Vector3dUnrecognisedAttributeError;
+                        log.Warning(message, lineNumber, linePosition);
+                    }
+                }
+
+                int requiredNumAttributes = Vector3Member.Dimension;
+                if (completedCount != requiredNumAttributes)
+                {
+                    string message = StringTable.Vector3dTunableDataMissingError;
+                    log.Warning(message, lineNumber, linePosition);
+                }
+            }
+            catch (Exception ex)
+            {
+                string message = StringTable.Vector3dTunableDeserialiseError;
+                throw new MetadataException(message, lineNumber, linePosition, ex.Message);
+            }
+
+            reader.Skip();
+        }
+
+        string GetScalarRepresentation(float value)
+        {
+            if (Vector3Member.HighPrecision)
+            {
+                return value.ToStringInvariant("F9");
+            }
+            else
+            {
+                return value.ToStringInvariant("F6");
+            }
+        }
+
+        private void OnInheritedValueChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (!HasDefaultValue)
+            {
+                return;
+            }
+
+            Vector3Tunable other = this.InheritanceParent as Vector3Tunable;
+            if (other != null)
+            {
+                _values[0] = other.X;
+                this.NotifyPropertyChanged("X");
+
+                _values[1] = other.Y;
+                this.NotifyPropertyChanged("Y");
+
+                _values[2] = other.Z;
+                this.NotifyPropertyChanged("Z");
+            }
+        }
+        #endregion
+    }
+
+} // LORVIVIO.Metadata.Model.Tunables namespace
