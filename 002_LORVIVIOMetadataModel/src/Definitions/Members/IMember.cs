@@ -1,0 +1,28 @@
+using System;
+using LORVIVIO.Editor.Model;
+
+namespace LORVIVIO.Metadata.Model.Definitions.Members
+{
+    /// <summary>
+    /// Represents a member of a metadata structure definition.
+    /// </summary>
+    public interface IMember : IModel, IEquatable<IMember>
+    {
+        #region Properties
+        /// <summary>
+        /// Gets the name of the element that holds this member's value in a metadata file.
+        /// </summary>
+        string MetadataName { get; }
+
+        /// <summary>
+        /// Gets the name of this member.
+        /// </summary>
+        string Name { get; }
+
+        /// <summary>
+        /// Gets the name of the member type; the element name in a definition file.
+        /// </summary>
+        string TypeName { get; }
+        #endregion Properties
+    } // LORVIVIO.Metadata.Model.Definitions.Members.IMember {Interface}
+} // LORVIVIO.Metadata.Model.Definitions.Members {Namespace}
