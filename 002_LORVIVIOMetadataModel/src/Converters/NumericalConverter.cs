@@ -169,14 +169,14 @@ namespace LORVIVIO.Metadata.Model.Converters
                     }
                     else
                     {
-                        if (i == (s.Length - 1) || isWhitespace)
+                        if (i == (s.Length - 1))
                         {
                             return new TryResult<string>(null, false);
                         }
 
                         if (isWhitespace)
                         {
-                            builder.Append(" -");
+                            builder.Append("-");
                         }
                         else if (insideParenthesis)
                         {
@@ -252,6 +252,7 @@ namespace LORVIVIO.Metadata.Model.Converters
                 default:
                     isWhitespace = false;
                     firstPeriod = true;
+                    insideParenthesis = false;
 
                     if (i != 0 && s[i - 1] == ')')
                     {
@@ -316,6 +317,10 @@ namespace LORVIVIO.Metadata.Model.Converters
                     }
                     result = result - factorResult.Value;
                 }
+                else if (s[0] != ')')
+                {
+                    return new TryResult<double>(fallback, false);
+                }
                 if (s.Length != 0 && s[0] == ')')
                 {
                     while (s.Length > 0)
@@ -341,10 +346,13 @@ namespace LORVIVIO.Metadata.Model.Converters
         /// <param name="fallback">
         /// The fallback value to return on failure.
         /// </param>
+        /// <param name="single">
+        /// True to parse one operand only, leaving the operators after it to the caller.
+        /// </param>
         /// <returns>
         /// The current value of the mathematical expression.
         /// </returns>
-        private TryResult<double> ParseFactor(ref string s, double fallback)
+        private TryResult<double> ParseFactor(ref string s, double fallback, bool single = false)
         {
             double result = fallback;
 
@@ -390,13 +398,13 @@ namespace LORVIVIO.Metadata.Model.Converters
             }
 
             // If after the factor we find operand signs look for the next factor and apply
-            // the multiplication or division.
-            if (0 < s.Length)
+            // the multiplication or division, from left to right.
+            while (!single && 0 < s.Length && (s[0] == '*' || s[0] == '/'))
             {
                 if (s[0] == '*')
                 {
                     s = s.Substring(2);
-                    TryResult<double> factorResult = this.ParseFactor(ref s, fallback);
+                    TryResult<double> factorResult = this.ParseFactor(ref s, fallback, true);
                     if (!factorResult.Success)
                     {
                         return factorResult;
@@ -406,7 +414,7 @@ namespace LORVIVIO.Metadata.Model.Converters
                 else if (s[0] == '/')
                 {
                     s = s.Substring(2);
-                    TryResult<double> factorResult = this.ParseFactor(ref s, fallback);
+                    TryResult<double> factorResult = this.ParseFactor(ref s, fallback, true);
                     if (!factorResult.Success)
                     {
                         return factorResult;
@@ -439,8 +447,8 @@ namespace LORVIVIO.Metadata.Model.Converters
 
             int endIndex = s.Length;
 
-            // First thing, find the first occurance of whitespace
-            int whiteSpaceIndex = s.IndexOf(' ');
+            // First thing, find the first occurance of whitespace or a parenthesis
+            int whiteSpaceIndex = s.IndexOfAny(new char[] { ' ', '(', ')' });
             if (whiteSpaceIndex != -1)
             {
                 endIndex = Math.Min(endIndex, whiteSpaceIndex);

@@ -155,6 +155,8 @@ namespace LORVIVIO.Metadata.Model.Definitions
             _structures.Clear();
             _enumerations.Clear();
             _constants.Clear();
+            _structureLookup.Clear();
+            _enumerationLookup.Clear();
 
             // Clear the constants out of the converters
             _converters.Constants.Clear();
@@ -259,6 +261,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         {
             IEnumeration enumeration = new Enumeration(dataType, this);
             _enumerations.Add(enumeration);
+            _enumerationLookup.TryAdd(enumeration.DataType, enumeration);
             return enumeration;
         }
 
@@ -275,6 +278,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         {
             IStructure structure = new Structure(dataType, this);
             _structures.Add(structure);
+            _structureLookup.TryAdd(structure.DataType, structure);
             return structure;
         }
 
@@ -735,6 +739,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         public void RemoveEnumeration(IEnumeration enumeration)
         {
             _enumerations.Remove(enumeration);
+            _enumerationLookup.Remove(enumeration.DataType);
 
             string memberBase = enumeration.DataType;
             string numMembers = memberBase + "_NUM_ENUMS";
@@ -754,6 +759,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         public void RemoveStructure(IStructure structure)
         {
             _structures.Remove(structure);
+            _structureLookup.Remove(structure.DataType);
         }
 
         /// <summary>

@@ -675,6 +675,10 @@ namespace LORVIVIO.Metadata.Model.Definitions
                         _enumConstants.Add(newChild);
                     }
                 }
+                else
+                {
+                    reader.Skip();
+                }
             }
 
             if (reader.NodeType == XmlNodeType.EndElement)

@@ -10,6 +10,7 @@ using LORVIVIO.Metadata.Model.Resources;
 using LORVIVIO.Base;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Base.Logging;
+using LORVIVIO.Editor;
 using sysXml = System.Xml;
 
 namespace LORVIVIO.Metadata.Model.Tunables

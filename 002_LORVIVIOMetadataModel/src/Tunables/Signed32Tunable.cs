@@ -10,6 +10,7 @@ using LORVIVIO.Metadata.Model.Resources;
 using LORVIVIO.Base;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Base.Logging;
+using LORVIVIO.Editor;
 
 namespace LORVIVIO.Metadata.Model.Tunables
 {

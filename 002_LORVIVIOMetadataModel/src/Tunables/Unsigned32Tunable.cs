@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Xml.Linq;
+using LORVIVIO.Base;
 using LORVIVIO.Base.Configuration;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Editor;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using LORVIVIO.Base;
 using LORVIVIO.Base.Configuration;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Editor;
