@@ -76,7 +76,7 @@ namespace MetadataPatchGenerator
             get
             {
                 return String.Format("Added new item to {0} at index {1}.",
-                    base.TunableUri, ((ArrayTunable)this.Tunable).Tunables.IndexOf(_addedTunable));
+                    base.TunableUri, ((ArrayTunable)this._addedTunable.Parent).Tunables.IndexOf(_addedTunable));
             }
         }
         #endregion // Properties
@@ -114,7 +114,7 @@ namespace MetadataPatchGenerator
 
         public override string TunableUri
         {
-            get { return TunableUtils.GetTunableUri(this.Tunable, false); }
+            get { return this.Tunable == null ? "/" : TunableUtils.GetTunableUri(this.Tunable, false); }
         }
 
         public override string Description
@@ -126,14 +126,21 @@ namespace MetadataPatchGenerator
         #region Overrides
         public override void Serialise(XmlWriter writer)
         {
-            writer.WriteStartElement(this.Tunable.Member.MetadataName);
+            // A change directly under the root (no parent tunable) is written as it stands.
+            if (this.Tunable != null)
+            {
+                writer.WriteStartElement(this.Tunable.Member.MetadataName);
+            }
             foreach (ITunable tunable in this._modifiedTunables)
             {
                 writer.WriteStartElement(tunable.Member.MetadataName);
                 tunable.Serialise(writer, true);
                 writer.WriteEndElement();
             }
-            writer.WriteEndElement();
+            if (this.Tunable != null)
+            {
+                writer.WriteEndElement();
+            }
         }
         #endregion // Overrides
     } // ItemModification
