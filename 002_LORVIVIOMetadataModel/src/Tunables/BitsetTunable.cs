@@ -523,8 +523,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                 }
             }
-
-            reader.Skip();
         }
 
         /// <summary>

@@ -269,8 +269,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 string error = LORVIVIO.Metadata.Model.Resources.StringTable.EnumTunableDeserialiseError;
                 throw new MetadataException(error, line, linePos, ex.Message);
             }
-
-            reader.Skip();
         }
 
         /// <summary>

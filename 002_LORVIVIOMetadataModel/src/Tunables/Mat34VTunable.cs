@@ -511,6 +511,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 {
                     String warning = StringTable.MatrixTunableDataMissingError;
                     log.Warning(warning, 0, 12, lineNumber, linePosition);
+                    reader.Skip();
                 }
             }
             catch (System.Exception ex)
@@ -519,8 +520,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 exception = exception.FormatInvariant(ex.Message);
                 throw new MetadataException(exception);
             }
-
-            reader.Skip();
         }
 
         private String GetScalarRepresentation(float value)

@@ -582,6 +582,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 {
                     String warning = StringTable.MatrixTunableDataMissingError;
                     log.Warning(warning, 0, 16, lineNumber, linePosition);
+                    reader.Skip();
                 }
             }
             catch (System.Exception ex)
@@ -590,8 +591,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 exception = exception.FormatInvariant(ex.Message);
                 throw new MetadataException(exception);
             }
-
-            reader.Skip();
         }
 
         private String GetScalarRepresentation(float value)

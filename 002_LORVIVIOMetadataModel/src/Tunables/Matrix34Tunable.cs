@@ -161,13 +161,13 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public override bool EqualByValue(ITunable other)
         {
-            return this.EqualByValue(other as Mat34VTunable);
+            return this.EqualByValue(other as Matrix34Tunable);
         }
 
         /// <summary>
-        /// Compare with another Mat34VTunable to see if they are equal, comparing purely the values.
+        /// Compare with another Matrix34Tunable to see if they are equal, comparing purely the values.
         /// </summary>
-        public bool EqualByValue(Mat34VTunable other)
+        public bool EqualByValue(Matrix34Tunable other)
         {
             if (other == null)
                 return false;
@@ -426,6 +426,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 {
                     String message = StringTable.MatrixTunableDataMissingError;
                     log.Warning(message, 0, 12, lineNumber, linePosition);
+                    reader.Skip();
                 }
             }
             catch (Exception ex)
@@ -434,8 +435,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 message = message.FormatInvariant(ex.Message);
                 throw new MetadataException(message);
             }
-
-            reader.Skip();
         }
 
         /// <summary>

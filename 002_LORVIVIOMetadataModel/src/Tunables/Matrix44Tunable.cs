@@ -184,13 +184,13 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public override bool EqualByValue(ITunable other)
         {
-            return this.EqualByValue(other as Mat44VTunable);
+            return this.EqualByValue(other as Matrix44Tunable);
         }
 
         /// <summary>
-        /// Compare with another Mat44VTunable to see if they are equal, comparing purely the values.
+        /// Compare with another Matrix44Tunable to see if they are equal, comparing purely the values.
         /// </summary>
-        public bool EqualByValue(Mat44VTunable other)
+        public bool EqualByValue(Matrix44Tunable other)
         {
             if (other == null)
                 return false;
@@ -467,6 +467,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 {
                     String message = StringTable.MatrixTunableDataMissingError;
                     log.Warning(message, 0, 16, lineNumber, linePosition);
+                    reader.Skip();
                 }
             }
             catch (Exception ex)
@@ -475,8 +476,6 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 message = message.FormatInvariant(ex.Message);
                 throw new MetadataException(message);
             }
-
-            reader.Skip();
         }
 
         /// <summary>
