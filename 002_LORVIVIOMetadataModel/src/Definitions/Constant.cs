@@ -3,6 +3,7 @@ using System.Xml;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Editor;
 using LORVIVIO.Editor.Model;
+using LORVIVIO.Metadata.Model.Helpers;
 using LORVIVIO.Metadata.Model.Resources;
 
 namespace LORVIVIO.Metadata.Model.Definitions
@@ -51,10 +52,10 @@ namespace LORVIVIO.Metadata.Model.Definitions
         public Constant(XmlReader reader, IDefinitionDictionary dictionary)
         {
             _dictionary = dictionary;
-            IXmlLineInfo lineInfo = reader as IXmlLineInfo;
-            _lineNumber = lineInfo.LineNumber;
-            _linePosition = lineInfo.LinePosition;
-            _filename = String.IsNullOrEmpty(reader.BaseURI) ? null : new Uri(reader.BaseURI).LocalPath;
+            FileLocation location = reader.GetFileLocation();
+            _lineNumber = location.Line;
+            _linePosition = location.Column;
+            _filename = location.FullPath;
             _name = reader.GetAttribute(XmlNameAttr);
             _value = reader.GetAttribute(XmlValueAttr);
             reader.Skip();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using LORVIVIO.Editor.Model;
+using LORVIVIO.Metadata.Model.Helpers;
 
 namespace LORVIVIO.Metadata.Model.Definitions
 {
@@ -99,17 +100,10 @@ namespace LORVIVIO.Metadata.Model.Definitions
         protected DefinitionBase(XmlReader reader, IDefinitionDictionary dictionary)
         {
             _dictionary = dictionary;
-            IXmlLineInfo lineInfo = reader as IXmlLineInfo;
-            if (lineInfo != null)
-            {
-                _lineNumber = lineInfo.LineNumber;
-                _linePosition = lineInfo.LinePosition;
-            }
-
-            if (!String.IsNullOrEmpty(reader.BaseURI))
-            {
-                _filename = new Uri(reader.BaseURI).LocalPath;
-            }
+            FileLocation location = reader.GetFileLocation();
+            _lineNumber = location.Line;
+            _linePosition = location.Column;
+            _filename = location.FullPath;
         }
         #endregion Constructors
 

@@ -5,6 +5,7 @@ using System.Xml;
 using LORVIVIO.Base;
 using LORVIVIO.Editor;
 using LORVIVIO.Editor.Model;
+using LORVIVIO.Metadata.Model.Helpers;
 using LORVIVIO.Metadata.Model.Resources;
 
 namespace LORVIVIO.Metadata.Model.Definitions
@@ -48,9 +49,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         /// </param>
         public EnumConstant(XmlReader reader, IEnumeration enumeration)
         {
-            IXmlLineInfo lineInfo = reader as IXmlLineInfo;
-            string path = String.IsNullOrEmpty(reader.BaseURI) ? null : new Uri(reader.BaseURI).LocalPath;
-            _location = new FileLocation(lineInfo.LineNumber, lineInfo.LinePosition, path);
+            _location = reader.GetFileLocation();
             _name = reader.GetAttribute(XmlNameAttr);
             _rawValue = reader.GetAttribute(XmlValueAttr);
             reader.Skip();

@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
 using System.Text;
+using System.Xml;
 
 using LORVIVIO.Base;
+using LORVIVIO.Editor.Model;
 using LORVIVIO.Metadata.Model.Converters;
 
 namespace LORVIVIO.Metadata.Model.Helpers
@@ -191,6 +193,22 @@ namespace LORVIVIO.Metadata.Model.Helpers
 
             TryResult<T[]> result = s.TryTo<T>(count, default(T), converters);
             return result.Success;
+        }
+
+        /// <summary>
+        /// Gets the place in its file of the node the reader stands on.
+        /// </summary>
+        /// <param name="reader">
+        /// The reader, which gives line information.
+        /// </param>
+        /// <returns>
+        /// The line, the column and the full path of the file.
+        /// </returns>
+        internal static FileLocation GetFileLocation(this XmlReader reader)
+        {
+            IXmlLineInfo lineInfo = (IXmlLineInfo)reader;
+            string path = String.IsNullOrEmpty(reader.BaseURI) ? null : new Uri(reader.BaseURI).LocalPath;
+            return new FileLocation(lineInfo.LineNumber, lineInfo.LinePosition, path);
         }
         #endregion Methods
     } // LORVIVIO.Metadata.Model.Helpers.Extensions {Class}

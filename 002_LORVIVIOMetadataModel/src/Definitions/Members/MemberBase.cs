@@ -3,6 +3,7 @@ using System.Xml;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Base.Logging;
 using LORVIVIO.Editor.Model;
+using LORVIVIO.Metadata.Model.Helpers;
 using LORVIVIO.Metadata.Model.Resources;
 using LORVIVIO.Metadata.Model.Tunables;
 
@@ -71,9 +72,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         {
             _structure = structure;
             _name = reader.GetAttribute(XmlNameAttr);
-            IXmlLineInfo lineInfo = reader as IXmlLineInfo;
-            string path = String.IsNullOrEmpty(reader.BaseURI) ? null : new Uri(reader.BaseURI).LocalPath;
-            _location = new FileLocation(lineInfo.LineNumber, lineInfo.LinePosition, path);
+            _location = reader.GetFileLocation();
         }
         #endregion Constructors
 
