@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Linq;
 using System.Xml;
 using LORVIVIO.Base.Logging;
 using LORVIVIO.Metadata.Model.Tunables;
@@ -11,19 +9,8 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
     /// Represents a structure member that holds a vectorised matrix of three rows of four
     /// components.
     /// </summary>
-    public class Mat34VMember : MemberBase, IEquatable<Mat34VMember>, IHasRange<Single>, IHasPrecision
+    public class Mat34VMember : BaseMatrixMember, IEquatable<Mat34VMember>
     {
-        #region Fields
-        private const String XmlHighPrecisionAttr = "highPrecision";
-        private const String XmlInitialAttr = "init";
-        private const String XmlMaxAttr = "max";
-        private const String XmlMinAttr = "min";
-        private String _highPrecision;
-        private String _initialValue;
-        private String _maximum;
-        private String _minimum;
-        #endregion // Fields
-
         #region Constructors
         /// <summary>
         /// Initialises a new instance of the <see cref="Mat34VMember"/> class.
@@ -49,10 +36,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public Mat34VMember(Mat34VMember other, IStructure structure)
             : base(other, structure)
         {
-            this._highPrecision = other._highPrecision;
-            this._initialValue = other._initialValue;
-            this._maximum = other._maximum;
-            this._minimum = other._minimum;
         }
 
         /// <summary>
@@ -68,7 +51,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public Mat34VMember(XmlReader reader, IStructure structure)
             : base(reader, structure)
         {
-            this.Deserialise(reader);
         }
         #endregion // Constructors
 
@@ -76,63 +58,9 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// <summary>
         /// Gets the number of rows of the matrix.
         /// </summary>
-        public Int32 DimensionHeight
+        public override Int32 DimensionHeight
         {
             get { return 3; }
-        }
-
-        /// <summary>
-        /// Gets the number of components in each row of the matrix.
-        /// </summary>
-        public Int32 DimensionWidth
-        {
-            get { return 4; }
-        }
-
-        /// <summary>
-        /// Gets or sets a value indicating whether the values are written in high precision.
-        /// </summary>
-        public Boolean HighPrecision
-        {
-            get { return this.Dictionary.To<Boolean>(this._highPrecision, false); }
-            set { this.SetProperty(ref this._highPrecision, value.ToString(), "HighPrecision"); }
-        }
-
-        /// <summary>
-        /// Gets or sets the initial components, row by row; missing components are zero.
-        /// </summary>
-        public Single[] InitialValue
-        {
-            get
-            {
-                Int32 count = this.DimensionWidth * this.DimensionHeight;
-                return this.Dictionary.TryTo<Single>(this._initialValue, count, 0.0f).Value;
-            }
-
-            set
-            {
-                String initialValue = String.Join(
-                    ", ", value.Select(v => v.ToString(CultureInfo.InvariantCulture)));
-                this.SetProperty(ref this._initialValue, initialValue, "InitialValue");
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the maximum value of each component.
-        /// </summary>
-        public Single Maximum
-        {
-            get { return this.Dictionary.To<Single>(this._maximum, 3.402823466E+35f); }
-            set { this.SetProperty(ref this._maximum, value.ToString(CultureInfo.InvariantCulture), "Maximum"); }
-        }
-
-        /// <summary>
-        /// Gets or sets the minimum value of each component.
-        /// </summary>
-        public Single Minimum
-        {
-            get { return this.Dictionary.To<Single>(this._minimum, -3.402823466E+35f); }
-            set { this.SetProperty(ref this._minimum, value.ToString(CultureInfo.InvariantCulture), "Minimum"); }
         }
 
         /// <summary>
@@ -237,22 +165,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public override Boolean Equals(IMember other)
         {
             return this.Equals(other as Mat34VMember);
-        }
-
-        /// <summary>
-        /// Deserialises the member definition data using the specified
-        /// <see cref="XmlReader"/>.
-        /// </summary>
-        /// <param name="reader">
-        /// The <see cref="XmlReader"/> that contains the data for this instance.
-        /// </param>
-        private void Deserialise(XmlReader reader)
-        {
-            this._highPrecision = reader.GetAttribute(Mat34VMember.XmlHighPrecisionAttr);
-            this._initialValue = reader.GetAttribute(Mat34VMember.XmlInitialAttr);
-            this._maximum = reader.GetAttribute(Mat34VMember.XmlMaxAttr);
-            this._minimum = reader.GetAttribute(Mat34VMember.XmlMinAttr);
-            reader.Skip();
         }
         #endregion // Methods
     } // LORVIVIO.Metadata.Model.Definitions.Members.Mat34VMember {Class}

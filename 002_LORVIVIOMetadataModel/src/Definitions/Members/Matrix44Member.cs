@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.Linq;
 using System.Xml;
 using LORVIVIO.Base.Logging;
 using LORVIVIO.Metadata.Model.Tunables;
@@ -10,19 +8,8 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
     /// <summary>
     /// Represents a structure member that holds a matrix of four rows of four components.
     /// </summary>
-    public class Matrix44Member : MemberBase, IEquatable<Matrix44Member>, IHasRange<Single>, IHasPrecision
+    public class Matrix44Member : BaseMatrixMember, IEquatable<Matrix44Member>
     {
-        #region Fields
-        private const String XmlHighPrecisionAttr = "highPrecision";
-        private const String XmlInitialAttr = "init";
-        private const String XmlMaxAttr = "max";
-        private const String XmlMinAttr = "min";
-        private String _highPrecision;
-        private String _initialValue;
-        private String _maximum;
-        private String _minimum;
-        #endregion // Fields
-
         #region Constructors
         /// <summary>
         /// Initialises a new instance of the <see cref="Matrix44Member"/> class.
@@ -48,10 +35,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public Matrix44Member(Matrix44Member other, IStructure structure)
             : base(other, structure)
         {
-            this._highPrecision = other._highPrecision;
-            this._initialValue = other._initialValue;
-            this._maximum = other._maximum;
-            this._minimum = other._minimum;
         }
 
         /// <summary>
@@ -67,7 +50,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public Matrix44Member(XmlReader reader, IStructure structure)
             : base(reader, structure)
         {
-            this.Deserialise(reader);
         }
         #endregion // Constructors
 
@@ -75,63 +57,9 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// <summary>
         /// Gets the number of rows of the matrix.
         /// </summary>
-        public Int32 DimensionHeight
+        public override Int32 DimensionHeight
         {
             get { return 4; }
-        }
-
-        /// <summary>
-        /// Gets the number of components in each row of the matrix.
-        /// </summary>
-        public Int32 DimensionWidth
-        {
-            get { return 4; }
-        }
-
-        /// <summary>
-        /// Gets or sets a value indicating whether the values are written in high precision.
-        /// </summary>
-        public Boolean HighPrecision
-        {
-            get { return this.Dictionary.To<Boolean>(this._highPrecision, false); }
-            set { this.SetProperty(ref this._highPrecision, value.ToString(), "HighPrecision"); }
-        }
-
-        /// <summary>
-        /// Gets or sets the initial components, row by row; missing components are zero.
-        /// </summary>
-        public Single[] InitialValue
-        {
-            get
-            {
-                Int32 count = this.DimensionWidth * this.DimensionHeight;
-                return this.Dictionary.TryTo<Single>(this._initialValue, count, 0.0f).Value;
-            }
-
-            set
-            {
-                String initialValue = String.Join(
-                    ", ", value.Select(v => v.ToString(CultureInfo.InvariantCulture)));
-                this.SetProperty(ref this._initialValue, initialValue, "InitialValue");
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the maximum value of each component.
-        /// </summary>
-        public Single Maximum
-        {
-            get { return this.Dictionary.To<Single>(this._maximum, 3.402823466E+35f); }
-            set { this.SetProperty(ref this._maximum, value.ToString(CultureInfo.InvariantCulture), "Maximum"); }
-        }
-
-        /// <summary>
-        /// Gets or sets the minimum value of each component.
-        /// </summary>
-        public Single Minimum
-        {
-            get { return this.Dictionary.To<Single>(this._minimum, -3.402823466E+35f); }
-            set { this.SetProperty(ref this._minimum, value.ToString(CultureInfo.InvariantCulture), "Minimum"); }
         }
 
         /// <summary>
@@ -236,22 +164,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public override Boolean Equals(IMember other)
         {
             return this.Equals(other as Matrix44Member);
-        }
-
-        /// <summary>
-        /// Deserialises the member definition data using the specified
-        /// <see cref="XmlReader"/>.
-        /// </summary>
-        /// <param name="reader">
-        /// The <see cref="XmlReader"/> that contains the data for this instance.
-        /// </param>
-        private void Deserialise(XmlReader reader)
-        {
-            this._highPrecision = reader.GetAttribute(Matrix44Member.XmlHighPrecisionAttr);
-            this._initialValue = reader.GetAttribute(Matrix44Member.XmlInitialAttr);
-            this._maximum = reader.GetAttribute(Matrix44Member.XmlMaxAttr);
-            this._minimum = reader.GetAttribute(Matrix44Member.XmlMinAttr);
-            reader.Skip();
         }
         #endregion // Methods
     } // LORVIVIO.Metadata.Model.Definitions.Members.Matrix44Member {Class}
