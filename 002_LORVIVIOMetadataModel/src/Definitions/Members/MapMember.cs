@@ -1,9 +1,6 @@
 using System;
 using System.Xml;
-using LORVIVIO.Base.Extensions;
 using LORVIVIO.Base.Logging;
-using LORVIVIO.Editor.Model;
-using LORVIVIO.Metadata.Model.Resources;
 using LORVIVIO.Metadata.Model.Tunables;
 
 namespace LORVIVIO.Metadata.Model.Definitions.Members
@@ -12,12 +9,8 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
     /// Represents a structure member that holds items under string keys, each of one member type
     /// given by the member's single child element.
     /// </summary>
-    public class MapMember : MemberBase, IEquatable<MapMember>
+    public class MapMember : BaseCollectionMember, IEquatable<MapMember>
     {
-        #region Fields
-        private IMember _elementType;
-        #endregion // Fields
-
         #region Constructors
         /// <summary>
         /// Initialises a new instance of the <see cref="MapMember"/> class.
@@ -32,7 +25,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
 
         /// <summary>
         /// Initialises a new instance of the <see cref="MapMember"/> class using the
-        /// specified member as the base; the item member is cloned.
+        /// specified member as the base.
         /// </summary>
         /// <param name="other">
         /// The member to base this instance on.
@@ -43,11 +36,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public MapMember(MapMember other, IStructure structure)
             : base(other, structure)
         {
-            if (other._elementType != null)
-            {
-                // ICloneable.Clone on a member calls its DeepClone.
-                this._elementType = (IMember)other._elementType.Clone();
-            }
         }
 
         /// <summary>
@@ -63,19 +51,10 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public MapMember(XmlReader reader, IStructure structure)
             : base(reader, structure)
         {
-            this.Deserialise(reader);
         }
         #endregion // Constructors
 
         #region Properties
-        /// <summary>
-        /// Gets the member that defines each item of the map; null when none was given.
-        /// </summary>
-        public IMember ElementType
-        {
-            get { return this._elementType; }
-        }
-
         /// <summary>
         /// Gets the name of the member type.
         /// </summary>
@@ -178,65 +157,6 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         public override Boolean Equals(IMember other)
         {
             return this.Equals(other as MapMember);
-        }
-
-        /// <summary>
-        /// Performs validation checking on this instance: an item member must be given.
-        /// </summary>
-        /// <param name="recursive">
-        /// A value indicating whether the item member should be validated as well.
-        /// </param>
-        /// <returns>
-        /// The result of the validation check.
-        /// </returns>
-        public override ValidationResult Validate(Boolean recursive)
-        {
-            ValidationResult result = new ValidationResult();
-            this.ValidateBaseProperties(result);
-            if (this._elementType == null)
-            {
-                result.AddError(StringTable.MissingElementType, this.Location);
-            }
-            else if (recursive)
-            {
-                result.AddChildResults(this._elementType.Validate(recursive));
-            }
-
-            return result;
-        }
-
-        /// <summary>
-        /// Deserialises the member definition data using the specified
-        /// <see cref="XmlReader"/>: the first child element is the item member.
-        /// </summary>
-        /// <param name="reader">
-        /// The <see cref="XmlReader"/> that contains the data for this instance.
-        /// </param>
-        private void Deserialise(XmlReader reader)
-        {
-            if (reader.IsEmptyElement)
-            {
-                reader.Skip();
-                return;
-            }
-
-            reader.ReadStartElement();
-            while (reader.MoveToElementOrComment())
-            {
-                if (reader.NodeType == XmlNodeType.Comment || this._elementType != null)
-                {
-                    reader.Skip();
-                    continue;
-                }
-
-                this._elementType = LORVIVIO.Metadata.Model.Definitions.Structure.CreateMember(
-                    reader, this.Structure);
-            }
-
-            if (reader.NodeType == XmlNodeType.EndElement)
-            {
-                reader.ReadEndElement();
-            }
         }
         #endregion // Methods
     } // LORVIVIO.Metadata.Model.Definitions.Members.MapMember {Class}
