@@ -140,7 +140,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         }
 
         /// <summary>
-        /// Gets each member under its metadata name, with its position.
+        /// Gets each member that can be instanced under its metadata name, with its position.
         /// </summary>
         public MemberInfo GetMemberInformation()
         {
@@ -148,7 +148,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
             for (int i = 0; i < _members.Count; i++)
             {
                 IMember member = _members[i];
-                if (!information.ContainsKey(member.MetadataName))
+                if (member.CanBeInstanced && !information.ContainsKey(member.MetadataName))
                 {
                     information.Add(member.MetadataName, new MemberOrderInfo(member, information.Count));
                 }
@@ -197,11 +197,11 @@ namespace LORVIVIO.Metadata.Model.Definitions
             foreach (IMember member in _members)
             {
                 MemberBase memberBase = member as MemberBase;
-                if (member.Name == null)
+                if (member.Name == null && member.CanBeInstanced)
                 {
                     results.AddError(StringTable.MissingMemberNameError, memberBase.Location);
                 }
-                else if (!names.Add(member.Name))
+                else if (member.Name != null && !names.Add(member.Name))
                 {
                     string message = StringTable.DuplicateMemberNameError.FormatCurrent(member.Name);
                     results.AddError(message, memberBase.Location);

@@ -24,6 +24,7 @@
     <s32 name="Signed32" min="-100" max="100"/>
     <s64 name="Signed64"/>
     <u8 name="Byte"/>
+    <pad bytes="3"/>
     <u16 name="Word"/>
     <u32 name="DoubleWord"/>
     <u64 name="QuadWord"/>

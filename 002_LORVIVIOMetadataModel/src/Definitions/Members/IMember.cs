@@ -10,6 +10,11 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
     {
         #region Properties
         /// <summary>
+        /// Gets a value indicating whether a tunable can be made from this member.
+        /// </summary>
+        bool CanBeInstanced { get; }
+
+        /// <summary>
         /// Gets the name of the element that holds this member's value in a metadata file.
         /// </summary>
         string MetadataName { get; }
