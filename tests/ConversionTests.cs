@@ -1,3 +1,4 @@
+using System.Globalization;
 using LORVIVIO.Base;
 using LORVIVIO.Metadata.Model.Converters;
 using LORVIVIO.Metadata.Model.Helpers;
@@ -49,6 +50,25 @@ namespace MetadataTools.Tests
 
             Assert.True(result.Success);
             Assert.Equal(expected, result.Value);
+        }
+
+        [Fact]
+        public void ReadsDecimalPointsWhateverTheCulture()
+        {
+            CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            culture.NumberFormat.NumberDecimalSeparator = ",";
+            culture.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo previous = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = culture;
+            try
+            {
+                Assert.Equal(2.5, "2.5".To<double>(0.0, CreateConverters()));
+                Assert.Equal(1.5f, "0.5*3".To<float>(0f, CreateConverters()));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previous;
+            }
         }
 
         [Fact]

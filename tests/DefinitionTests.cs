@@ -1,8 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
+using System.Xml;
 using LORVIVIO.Editor.Model;
 using LORVIVIO.Metadata.Model.Definitions;
+using LORVIVIO.Metadata.Model.Definitions.Members;
 using Xunit;
 
 namespace MetadataTools.Tests
@@ -29,6 +33,7 @@ namespace MetadataTools.Tests
             Assert.Equal("Other::Marker", dictionary.GetStructuresFromScope("Other").Single().DataType);
             Assert.Equal("eWeather", dictionary.GetEnumerationsFromScope(null).Single().DataType);
             Assert.Equal(new[] { "Demo", "Other" }, dictionary.GetNamespaces().OrderBy(n => n));
+            Assert.Throws<FileNotFoundException>(() => dictionary.LoadFile(TestFiles.Path("Definitions", "missing.psc")));
         }
 
         [Fact]
@@ -98,6 +103,17 @@ namespace MetadataTools.Tests
             TestFiles log = new TestFiles();
             dictionary.Validate(log, true);
             Assert.Contains(log.Errors, e => e.StartsWith("Duplicate struct") && e.EndsWith("mistakes.psc(5,4)"));
+
+            UnknownMember hint = (UnknownMember)dictionary.GetStructure("Demo::Hinted").GetMemberInformation()["Note"].Member;
+            StringBuilder builder = new StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(builder, new XmlWriterSettings { OmitXmlDeclaration = true }))
+            {
+                writer.WriteStartElement(hint.XmlNodeName);
+                hint.Serialise(writer);
+                writer.WriteEndElement();
+            }
+
+            Assert.Equal("<hint name=\"Note\"><first /><second /></hint>", builder.ToString());
         }
     }
 }

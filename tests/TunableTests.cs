@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Xml;
 using LORVIVIO.Metadata.Model.Definitions;
 using LORVIVIO.Metadata.Model.Inheritance;
@@ -177,6 +178,16 @@ namespace MetadataTools.Tests
             Assert.Equal(5, inherited.Value);
             inherited.ResetValueToDefault();
             Assert.Equal(42, inherited.Value);
+
+            Assert.True(Task.Run(() =>
+            {
+                using (XmlReader reader = XmlReader.Create(TestFiles.Path("Metadata", "loop.meta")))
+                {
+                    reader.MoveToContent();
+                    hierarchy = new MetadataInheritanceHierarchy(reader, new FileResolver(), null, _dictionary, new TestFiles());
+                }
+            }).Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(2, hierarchy.Layers.Count);
         }
 
         [Fact]

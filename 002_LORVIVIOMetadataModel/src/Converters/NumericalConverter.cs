@@ -490,7 +490,7 @@ namespace LORVIVIO.Metadata.Model.Converters
             s = s.Trim();
 
             double doubleValue;
-            if (Double.TryParse(s, out doubleValue))
+            if (Double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleValue))
             {
                 return new TryResult<double>(doubleValue, true);
             }

@@ -35,7 +35,7 @@ namespace LORVIVIO.Metadata.Model.Converters
 
         protected override bool TryParse(string s, out Single result)
         {
-            return Single.TryParse(s, out result);
+            return Single.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
         }
 
         protected override bool TryParse(string s, NumberStyles style, out Single result)

@@ -446,7 +446,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
                 scope = String.Empty;
             }
 
-            lock (_structures)
+            lock (_enumerations)
             {
                 foreach (IEnumeration enumeration in _enumerations)
                 {
@@ -701,6 +701,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
             }
             catch
             {
+                throw;
             }
         }
 
@@ -1159,8 +1160,9 @@ namespace LORVIVIO.Metadata.Model.Definitions
                     {
                         string name = enumeration.DataType;
                         string numEnums = enumeration.EnumConstants.Count.ToStringInvariant();
-                        long maxValue = long.MinValue;
-                        long minValue = long.MaxValue;
+                        bool empty = enumeration.EnumConstants.Count == 0;
+                        long maxValue = empty ? 0 : long.MinValue;
+                        long minValue = empty ? 0 : long.MaxValue;
                         foreach (IEnumConstant value in enumeration.EnumConstants)
                         {
                             long number = value.Value;

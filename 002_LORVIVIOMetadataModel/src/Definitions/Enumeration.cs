@@ -500,6 +500,11 @@ namespace LORVIVIO.Metadata.Model.Definitions
                 writer.WriteAttributeString(XmlGeneratorAttr, _valueGenerator);
             }
 
+            if (_sortMethod != EnumerationSortMethod.None)
+            {
+                writer.WriteAttributeString(XmlSortAttr, _sortMethod.ToString());
+            }
+
             if (saveFileInfo)
             {
                 writer.WriteAttributeString(XmlFileAttr, Filename);

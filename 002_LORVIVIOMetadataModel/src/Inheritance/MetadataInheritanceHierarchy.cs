@@ -4,9 +4,11 @@
  * CreateHierarchy recurses once per file and inserts each newly read structure at the front of
  * _layers, so the list runs from the topmost ancestor down to the first structure read. Each
  * parent is linked to the child that named it before its own parent is looked for. The chain ends
- * when no Parent value is found, when it is blank, or when the resolver returns null.
+ * when no Parent value is found, when it is blank, when it was already followed, or when the
+ * resolver returns null.
  */
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using LORVIVIO.Base.Logging;
 using LORVIVIO.Editor;
@@ -20,6 +22,10 @@ namespace LORVIVIO.Metadata.Model.Inheritance
     {
         #region Fields
         private ParentStreamResolver _resolver;
+        /// <summary>
+        /// The Parent values already followed, so that a chain that names a file again ends there.
+        /// </summary>
+        private HashSet<string> _parentValues = new HashSet<string>();
         /// <summary>
         /// Ordered root first; the structure read from the constructor's reader is always last.
         /// </summary>
@@ -97,7 +103,7 @@ namespace LORVIVIO.Metadata.Model.Inheritance
                 child.SetInheritanceParent(structure);
             }
 
-            if (parentTunable != null && !string.IsNullOrWhiteSpace(parentTunable.Value))
+            if (parentTunable != null && !string.IsNullOrWhiteSpace(parentTunable.Value) && _parentValues.Add(parentTunable.Value))
             {
                 // The parent reader is disposed only after the rest of the chain above it has been
                 // read.

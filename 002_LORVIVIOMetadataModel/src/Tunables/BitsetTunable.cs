@@ -71,6 +71,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                         if (value != null)
                         {
                             name = value.Name;
+                            tempValue = value.Value;
                             enumValue = true;
                         }
                     }
@@ -439,6 +440,16 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, this.OnInheritedValueChanged, propName);
+            }
+
+            if (newValue == null)
+            {
+                foreach (BitsetItem item in _items)
+                {
+                    item.InheritanceParentChanged(null);
+                }
+
+                return;
             }
 
             BitsetTunable parent = this.InheritanceParent as BitsetTunable;

@@ -35,6 +35,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         public BoolTunable(XmlReader reader, BoolMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
 
@@ -155,6 +156,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, this.OnInheritedValueChanged, propName);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             BoolTunable parent = newValue as BoolTunable;

@@ -60,6 +60,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         public BoolVTunable(XmlReader reader, BoolVMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
 
@@ -199,6 +200,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, OnInheritedValueChanged, propertyName);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             BoolVTunable inheritsTo = newValue as BoolVTunable;

@@ -245,6 +245,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue != null)
             {
                 BoolVectorTunable parent = newValue as BoolVectorTunable;
                 if (parent == null)

@@ -60,6 +60,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         public CharTunable(XmlReader reader, CharMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
 
@@ -245,6 +246,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, OnInheritedValueChanged, propertyName);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             CharTunable inheritsTo = newValue as CharTunable;

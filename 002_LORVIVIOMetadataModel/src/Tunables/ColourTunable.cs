@@ -180,7 +180,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 throw new SmartArgumentNullException(() => writer);
             }
 
-            writer.WriteAttributeString("value", this.Value.ToString());
+            writer.WriteAttributeString("value", this.Value.ToStringInvariant());
         }
         #endregion
 
@@ -196,6 +196,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, OnInheritedValueChanged, propertyName);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             ColourTunable inheritsTo = newValue as ColourTunable;

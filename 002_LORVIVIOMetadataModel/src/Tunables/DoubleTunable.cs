@@ -59,6 +59,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         public DoubleTunable(XmlReader reader, DoubleMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
 
@@ -244,6 +245,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(oldValue, OnInheritedValueChanged, propertyName);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             DoubleTunable inheritsTo = newValue as DoubleTunable;

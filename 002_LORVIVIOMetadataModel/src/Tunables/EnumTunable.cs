@@ -221,6 +221,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 PropertyChangedEventManager.RemoveHandler(oldValue, OnInheritedValueChanged, propertyName);
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             EnumTunable inheritsTo = newValue as EnumTunable;
             if (inheritsTo == null)
             {

@@ -435,6 +435,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Mat34VTunable typedParent = newValue as Mat34VTunable;
             if (typedParent == null)
             {

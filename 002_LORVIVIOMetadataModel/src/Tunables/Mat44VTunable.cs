@@ -501,6 +501,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Mat44VTunable typedParent = newValue as Mat44VTunable;
             if (typedParent == null)
             {

@@ -348,6 +348,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Matrix34Tunable typed = newValue as Matrix34Tunable;
             if (typed == null)
             {

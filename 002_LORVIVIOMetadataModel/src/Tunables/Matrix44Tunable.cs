@@ -385,6 +385,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Matrix44Tunable typed = newValue as Matrix44Tunable;
             if (typed == null)
             {

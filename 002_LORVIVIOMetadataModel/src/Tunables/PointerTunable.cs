@@ -253,7 +253,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
         /// <summary>
         /// Links each child to the new inheritance parent's child of the same member, and
-        /// follows the new inheritance parent's target.
+        /// follows the new inheritance parent's target; unlinks the children when there is none.
         /// </summary>
         protected override void InheritanceParentChanged(ITunable oldValue, ITunable newValue)
         {
@@ -265,6 +265,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             PointerTunable parent = newValue as PointerTunable;
             if (parent == null)
             {
+                TunableChildren.ClearInheritanceParents(_tunables);
                 return;
             }
 

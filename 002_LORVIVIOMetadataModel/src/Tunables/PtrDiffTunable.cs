@@ -337,6 +337,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     oldValue, this.OnInheritedValueChanged, Property);
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             PtrDiffTunable newParent = newValue as PtrDiffTunable;
             if (newParent == null)
             {

@@ -341,6 +341,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     oldValue, this.OnInheritedValueChanged, Property);
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             ScalarVTunable newParent = newValue as ScalarVTunable;
             if (newParent == null)
             {

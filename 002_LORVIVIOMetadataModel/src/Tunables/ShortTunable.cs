@@ -81,6 +81,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             sysXml.XmlReader reader, ShortMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
         #endregion
@@ -323,6 +324,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     oldValue, this.OnInheritedValueChanged, Property);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             ShortTunable newParent = newValue as ShortTunable;

@@ -82,6 +82,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             XmlReader reader, Signed16Member member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
         #endregion
@@ -332,6 +333,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     oldValue, this.OnInheritedValueChanged, Property);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             Signed16Tunable newParent = newValue as Signed16Tunable;

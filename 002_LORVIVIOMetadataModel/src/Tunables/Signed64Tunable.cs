@@ -84,6 +84,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             sysXml.XmlReader reader, Signed64Member member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            this._value = member.InitialValue;
             this.Deserialise(reader, log);
         }
         #endregion
@@ -334,6 +335,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     oldValue, this.OnInheritedValueChanged, Property);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             Signed64Tunable newParent = newValue as Signed64Tunable;

@@ -271,6 +271,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     oldValue, this.OnInheritedValueChanged, Property);
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             StringTunable newParent = newValue as StringTunable;
             if (newParent == null)
             {

@@ -210,7 +210,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
         /// <summary>
         /// Sets the inheritance parent of each child to the new inheritance parent's child of
-        /// the same member.
+        /// the same member, or clears it when there is no new inheritance parent.
         /// </summary>
         protected override void InheritanceParentChanged(ITunable oldValue, ITunable newValue)
         {
@@ -218,6 +218,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (parent != null)
             {
                 TunableChildren.SetInheritanceParents(_tunables, parent._tunables);
+            }
+            else if (newValue == null)
+            {
+                TunableChildren.ClearInheritanceParents(_tunables);
             }
         }
         #endregion Methods

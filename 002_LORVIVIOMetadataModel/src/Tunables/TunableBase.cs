@@ -244,7 +244,8 @@ namespace LORVIVIO.Metadata.Model.Tunables
         }
 
         /// <summary>
-        /// Called when the inheritance parent changes, after it has been stored.
+        /// Called when the inheritance parent changes, after it has been stored; the new one is
+        /// null when the inheritance parent is cleared.
         /// </summary>
         protected abstract void InheritanceParentChanged(ITunable oldValue, ITunable newValue);
 

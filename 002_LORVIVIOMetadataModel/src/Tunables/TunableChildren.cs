@@ -242,6 +242,21 @@ namespace LORVIVIO.Metadata.Model.Tunables
         }
 
         /// <summary>
+        /// Clears the inheritance parent of each child.
+        /// </summary>
+        internal static void ClearInheritanceParents(IEnumerable<ITunable> children)
+        {
+            foreach (ITunable child in children)
+            {
+                TunableBase tunable = child as TunableBase;
+                if (tunable != null)
+                {
+                    tunable.SetInheritanceParent(null);
+                }
+            }
+        }
+
+        /// <summary>
         /// Sets the inheritance parent of each child to the inheritance parent's child of the
         /// same member.
         /// </summary>

@@ -481,7 +481,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             _inheritanceParent = parent;
 
             // Go through each of this instances tunables and set the parent for that instance
-            // to the corresponding member in the new parent instance
+            // to the corresponding member in the new parent instance, or clear it
             if (parent != null)
             {
                 foreach (ITunable parentTunable in parent.Tunables)
@@ -496,6 +496,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
                         }
                     }
                 }
+            }
+            else
+            {
+                TunableChildren.ClearInheritanceParents(this.Tunables);
             }
 
             if (oldValue != null)

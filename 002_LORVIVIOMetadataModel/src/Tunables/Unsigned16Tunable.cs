@@ -67,6 +67,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             XmlReader reader, Unsigned16Member member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
+            _value = member.InitialValue;
             Deserialise(reader, log);
         }
         #endregion
@@ -293,6 +294,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     oldValue, OnInheritedValueChanged, name);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             Unsigned16Tunable newInheritanceParent = newValue as Unsigned16Tunable;

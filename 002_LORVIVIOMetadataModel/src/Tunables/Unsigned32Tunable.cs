@@ -87,6 +87,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             ILog log)
             : base(reader, member, parent)
         {
+            _value = member.InitialValue;
             Deserialise(reader, log);
         }
         #endregion
@@ -341,6 +342,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     (INotifyPropertyChanged)oldValue, OnInheritedValueChanged, name);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             Unsigned32Tunable parent = newValue as Unsigned32Tunable;

@@ -86,6 +86,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             ILog log)
             : base(reader, member, parent)
         {
+            _value = member.InitialValue;
             Deserialise(reader, log);
         }
         #endregion
@@ -323,6 +324,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
             {
                 PropertyChangedEventManager.RemoveHandler(
                     (INotifyPropertyChanged)oldValue, OnInheritedValueChanged, name);
+            }
+
+            if (newValue == null)
+            {
+                return;
             }
 
             Unsigned64Tunable parent = newValue as Unsigned64Tunable;

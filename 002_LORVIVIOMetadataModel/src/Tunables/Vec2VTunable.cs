@@ -372,6 +372,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vec2VTunable newInheritanceParent = newValue as Vec2VTunable;
             if (newInheritanceParent == null)
             {

@@ -391,6 +391,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vec3VTunable newInheritanceParent = newValue as Vec3VTunable;
             if (newInheritanceParent == null)
             {

@@ -289,6 +289,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vec4VTunable vec4 = newValue as Vec4VTunable;
             if (vec4 == null)
             {

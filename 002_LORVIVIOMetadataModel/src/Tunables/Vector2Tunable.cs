@@ -259,6 +259,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vector2Tunable v2 = newValue as Vector2Tunable;
             if (v2 == null)
             {

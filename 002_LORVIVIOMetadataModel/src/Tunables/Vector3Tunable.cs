@@ -271,6 +271,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vector3Tunable other = newValue as Vector3Tunable;
             if (other == null)
             {

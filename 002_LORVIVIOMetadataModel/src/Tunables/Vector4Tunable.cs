@@ -286,6 +286,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 }
             }
 
+            if (newValue == null)
+            {
+                return;
+            }
+
             Vector4Tunable other = newValue as Vector4Tunable;
             if (other == null)
             {

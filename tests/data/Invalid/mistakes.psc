@@ -12,4 +12,7 @@
     <description>An element that is not an enumval.</description>
     <enumval name="FIRST"/>
   </enumdef>
+  <structdef type="Demo::Hinted">
+    <hint name="Note"><first/><second/></hint>
+  </structdef>
 </ParserSchema>

@@ -264,9 +264,12 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
                 using (System.IO.StringReader stringReader = new System.IO.StringReader(_innerXml))
                 {
                     // The stored text is parsed again with a fresh reader so WriteNode can copy
-                    // its nodes into the output. Passing false to WriteNode leaves out default
+                    // its nodes into the output; it is read as a fragment, as it may hold several
+                    // sibling elements or none. Passing false to WriteNode leaves out default
                     // attributes that a DTD would otherwise supply.
-                    using (XmlReader reader = XmlReader.Create(stringReader))
+                    XmlReaderSettings settings = new XmlReaderSettings();
+                    settings.ConformanceLevel = ConformanceLevel.Fragment;
+                    using (XmlReader reader = XmlReader.Create(stringReader, settings))
                     {
                         writer.WriteNode(reader, false);
                     }
