@@ -79,7 +79,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override Int64 DefaultInitialValue
         {
-            get { return 0L; }
+            get { return 0; }
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override Int64 DefaultStepValue
         {
-            get { return 1L; }
+            get { return 1; }
         }
         #endregion // Properties
 

@@ -87,7 +87,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override Int16 DefaultMaximumValue
         {
-            get { return 32767; }
+            get { return Int16.MaxValue; }
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override Int16 DefaultMinimumValue
         {
-            get { return -32768; }
+            get { return Int16.MinValue; }
         }
 
         /// <summary>

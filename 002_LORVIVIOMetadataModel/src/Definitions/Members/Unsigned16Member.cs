@@ -110,8 +110,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override ushort DefaultMaximumValue
         {
-            // 65535 is ushort.MaxValue, so by default the whole 16-bit range is allowed.
-            get { return 65535; }
+            get { return ushort.MaxValue; }
         }
 
         /// <summary>
@@ -120,8 +119,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override ushort DefaultMinimumValue
         {
-            // Zero is also ushort.MinValue, so the default lower limit excludes no value.
-            get { return 0; }
+            get { return ushort.MinValue; }
         }
 
         /// <summary>

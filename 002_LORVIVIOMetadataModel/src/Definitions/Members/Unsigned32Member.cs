@@ -121,9 +121,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override uint DefaultMaximumValue
         {
-            // 4294967295 is uint.MaxValue, so the default upper limit covers the full 32-bit
-            // range.
-            get { return 4294967295; }
+            get { return uint.MaxValue; }
         }
 
         /// <summary>
@@ -132,8 +130,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override uint DefaultMinimumValue
         {
-            // Zero equals uint.MinValue, so the default lower limit rules nothing out.
-            get { return 0; }
+            get { return uint.MinValue; }
         }
 
         /// <summary>

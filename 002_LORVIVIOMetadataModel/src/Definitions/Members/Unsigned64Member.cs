@@ -110,9 +110,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override ulong DefaultMaximumValue
         {
-            // 18446744073709551615 is ulong.MaxValue, so the default upper limit spans the whole
-            // 64-bit range.
-            get { return 18446744073709551615; }
+            get { return ulong.MaxValue; }
         }
 
         /// <summary>
@@ -121,8 +119,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override ulong DefaultMinimumValue
         {
-            // Zero is ulong.MinValue, so no value is excluded at the low end by default.
-            get { return 0; }
+            get { return ulong.MinValue; }
         }
 
         /// <summary>

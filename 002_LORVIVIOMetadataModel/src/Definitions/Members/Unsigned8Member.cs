@@ -110,8 +110,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override byte DefaultMaximumValue
         {
-            // 255 is byte.MaxValue, so the default upper limit is the top of the 8-bit range.
-            get { return 255; }
+            get { return byte.MaxValue; }
         }
 
         /// <summary>
@@ -120,8 +119,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// </summary>
         protected override byte DefaultMinimumValue
         {
-            // Zero equals byte.MinValue, so the default floor excludes nothing.
-            get { return 0; }
+            get { return byte.MinValue; }
         }
 
         /// <summary>
