@@ -190,7 +190,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         }
 
         /// <summary>
-        /// Gets the scope of this definition (e.g. rage::nmPed, rage); the same as its namespace.
+        /// Gets the scope of this definition (e.g. Demo::Physics, Demo); the same as its namespace.
         /// </summary>
         public string Scope
         {

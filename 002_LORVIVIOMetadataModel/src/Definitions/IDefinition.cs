@@ -58,7 +58,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         IEnumerable<string> Namespaces { get; }
 
         /// <summary>
-        /// Gets the scope for the current definition. (e.g. rage::nmPed, rage).
+        /// Gets the scope for the current definition. (e.g. Demo::Physics, Demo).
         /// </summary>
         string Scope { get; }
 

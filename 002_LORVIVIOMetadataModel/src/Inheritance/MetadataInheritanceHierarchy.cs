@@ -35,15 +35,15 @@ namespace LORVIVIO.Metadata.Model.Inheritance
 
         #region Constructors
 
-        public MetadataInheritanceHierarchy(XmlReader reader, ParentStreamResolver resolver, UndoEngine undoEngine, IDefinitionDictionary scope, ILog log)
+        public MetadataInheritanceHierarchy(XmlReader reader, ParentStreamResolver resolver, UndoEngine undoEngine, IDefinitionDictionary dictionary, ILog log)
         {
             #region Parameter Validation
             if (reader == null)
                 throw new SmartArgumentNullException(() => reader);
             if (resolver == null)
                 throw new SmartArgumentNullException(() => resolver);
-            if (scope == null)
-                throw new SmartArgumentNullException(() => scope);
+            if (dictionary == null)
+                throw new SmartArgumentNullException(() => dictionary);
             if (log == null)
                 throw new SmartArgumentNullException(() => log);
             #endregion // Parameter Validation
@@ -51,7 +51,7 @@ namespace LORVIVIO.Metadata.Model.Inheritance
             _layers = new ModelCollection<TunableStructure>();
             _readonlyLayers = new ReadOnlyModelCollection<TunableStructure>(_layers);
             _resolver = resolver;
-            CreateHierarchy(reader, undoEngine, scope, log, null);
+            CreateHierarchy(reader, undoEngine, dictionary, log, null);
         }
         #endregion // Constructors
 
@@ -75,24 +75,23 @@ namespace LORVIVIO.Metadata.Model.Inheritance
 
         #region Methods
 
-        private void CreateHierarchy(XmlReader reader, UndoEngine undoEngine, IDefinitionDictionary scope, ILog log, TunableStructure child)
+        private void CreateHierarchy(XmlReader reader, UndoEngine undoEngine, IDefinitionDictionary dictionary, ILog log, TunableStructure child)
         {
-            TunableStructure structure = new TunableStructure(reader, undoEngine, scope, log);
+            TunableStructure structure = new TunableStructure(reader, undoEngine, dictionary, log);
             // For example, if A names B and B names C, the list ends up as [C, B, A].
             _layers.Insert(0, structure);
 
             StringTunable parentTunable = null;
             foreach (ITunable tunable in structure.Tunables)
             {
-                String name = tunable.Member.MetadataName;
                 // Only the first matching member that is a StringTunable is taken; a match that is
                 // not a string is skipped and the search goes on.
-                if (parentTunable == null && String.Equals(name, "Parent", StringComparison.OrdinalIgnoreCase))
+                if (parentTunable == null && String.Equals(tunable.Member.MetadataName, "Parent", StringComparison.OrdinalIgnoreCase))
                 {
-                    StringTunable s = tunable as StringTunable;
-                    if (s != null)
+                    StringTunable stringTunable = tunable as StringTunable;
+                    if (stringTunable != null)
                     {
-                        parentTunable = s;
+                        parentTunable = stringTunable;
                         break;
                     }
                 }
@@ -112,7 +111,7 @@ namespace LORVIVIO.Metadata.Model.Inheritance
                     if (parentReader != null)
                     {
                         parentReader.MoveToContent();
-                        CreateHierarchy(parentReader, undoEngine, scope, log, structure);
+                        CreateHierarchy(parentReader, undoEngine, dictionary, log, structure);
                     }
                 }
             }

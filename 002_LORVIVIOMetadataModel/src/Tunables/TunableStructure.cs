@@ -171,7 +171,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// <summary>
         /// Initialises a new instance of the <see cref="TunableStructure"/> class.
         /// </summary>
-        /// <param name="scope">
+        /// <param name="dictionary">
         /// A authoritative source for psc structure definitions and enumeration.
         /// </param>
         /// <param name="undoEngine">
@@ -184,15 +184,15 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// A log object to log any issues with.
         /// </param>
         public TunableStructure(
-            XmlReader reader, UndoEngine undoEngine, LORVIVIO.Metadata.Model.Definitions.IDefinitionDictionary scope, ILog log)
+            XmlReader reader, UndoEngine undoEngine, LORVIVIO.Metadata.Model.Definitions.IDefinitionDictionary dictionary, ILog log)
         {
             if (reader == null)
             {
                 throw new SmartArgumentNullException(() => reader);
             }
-            else if (scope == null)
+            else if (dictionary == null)
             {
-                throw new SmartArgumentNullException(() => scope);
+                throw new SmartArgumentNullException(() => dictionary);
             }
             else if (log == null)
             {
@@ -200,7 +200,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             }
 
             string dataType = reader.Name.Replace("__", "::");
-            LORVIVIO.Metadata.Model.Definitions.IStructure definition = scope.GetStructure(dataType);
+            LORVIVIO.Metadata.Model.Definitions.IStructure definition = dictionary.GetStructure(dataType);
             if (definition == null)
             {
                 string message = Resources.StringTable.UnresolvedRootMetadataType;
@@ -387,9 +387,9 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </returns>
         public static System.Xml.Linq.XDocument CreateXDocument(string dataType, params object[] content)
         {
-            string backSlashName = dataType.Replace("::", "__");
+            string elementName = dataType.Replace("::", "__");
             return new System.Xml.Linq.XDocument(
-                new object[] { new System.Xml.Linq.XElement(backSlashName, content) });
+                new object[] { new System.Xml.Linq.XElement(elementName, content) });
         }
         #endregion
 

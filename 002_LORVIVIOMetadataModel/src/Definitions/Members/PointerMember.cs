@@ -432,35 +432,35 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// <summary>
         /// Converts the specified string to the corresponding enum type.
         /// </summary>
-        /// <param name="type">
+        /// <param name="policyName">
         /// The name of the policy to convert to an enum type.
         /// </param>
         /// <returns>
         /// The pointer policy that corresponds with the policy name.
         /// </returns>
-        private PointerPolicy GetPolicyFromString(String type)
+        private PointerPolicy GetPolicyFromString(String policyName)
         {
-            if (type == null)
+            if (policyName == null)
             {
                 return PointerPolicy.Unknown;
             }
-            else if (String.Equals(type, PointerMember.PointerPolicyOwner))
+            else if (String.Equals(policyName, PointerMember.PointerPolicyOwner))
             {
                 return PointerPolicy.Owner;
             }
-            else if (String.Equals(type, PointerMember.PointerPolicySimpleOwner))
+            else if (String.Equals(policyName, PointerMember.PointerPolicySimpleOwner))
             {
                 return PointerPolicy.SimpleOwner;
             }
-            else if (String.Equals(type, PointerMember.PointerPolicyExternal))
+            else if (String.Equals(policyName, PointerMember.PointerPolicyExternal))
             {
                 return PointerPolicy.External;
             }
-            else if (String.Equals(type, PointerMember.PointerPolicyLink))
+            else if (String.Equals(policyName, PointerMember.PointerPolicyLink))
             {
                 return PointerPolicy.Link;
             }
-            else if (String.Equals(type, PointerMember.PointerPolicyLazyLink))
+            else if (String.Equals(policyName, PointerMember.PointerPolicyLazyLink))
             {
                 return PointerPolicy.LazyLink;
             }
@@ -501,20 +501,20 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
         /// Gets the structure definition instance of the specified type using the specified
         /// tree context.
         /// </summary>
-        /// <param name="scope">
+        /// <param name="dictionary">
         /// The dictionary to search in.
         /// </param>
         /// <returns>
         /// A new instance of the type specified or null if it wasn't found.
         /// </returns>
-        private IStructure GetStructureType(IDefinitionDictionary scope)
+        private IStructure GetStructureType(IDefinitionDictionary dictionary)
         {
-            if (this._type == null || scope == null)
+            if (this._type == null || dictionary == null)
             {
                 return null;
             }
 
-            return scope.GetStructure(this._type);
+            return dictionary.GetStructure(this._type);
         }
         #endregion // Methods
     } // LORVIVIO.Metadata.Model.Definitions.Members.PointerMember {Class}
