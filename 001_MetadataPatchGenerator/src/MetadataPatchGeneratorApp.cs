@@ -24,8 +24,7 @@ namespace MetadataPatchGenerator
         [STAThread]
         private static int Main(string[] args)
         {
-            MetadataPatchGeneratorApp app = new MetadataPatchGeneratorApp();
-            return app.Run();
+            return new MetadataPatchGeneratorApp().Run();
         }
         #endregion // Entry Point
 

@@ -89,10 +89,10 @@ namespace LORVIVIO.Metadata.Model.Converters
                 {
                     string toParse = expression.Value;
                     TryResult<double> expressionResult = ParseExpression(ref toParse, 0.0);
-                    T exressionValue;
-                    if (expressionResult.Success && FromDouble(expressionResult.Value, out exressionValue))
+                    T expressionValue;
+                    if (expressionResult.Success && FromDouble(expressionResult.Value, out expressionValue))
                     {
-                        return new TryResult<T>(exressionValue, true);
+                        return new TryResult<T>(expressionValue, true);
                     }
                 }
             }
@@ -496,12 +496,10 @@ namespace LORVIVIO.Metadata.Model.Converters
             }
 
             long longValue;
-            NumberStyles hexStyle = NumberStyles.HexNumber;
-            IFormatProvider culture = System.Globalization.CultureInfo.CurrentCulture;
             string noHexed = s.Replace("0x", String.Empty);
-            if (Int64.TryParse(noHexed, hexStyle, culture, out longValue))
+            if (Int64.TryParse(noHexed, NumberStyles.HexNumber, System.Globalization.CultureInfo.CurrentCulture, out longValue))
             {
-                return new TryResult<double>((double)longValue, true);
+                return new TryResult<double>(longValue, true);
             }
 
             if (_constants != null)

@@ -29,7 +29,7 @@ namespace LORVIVIO.Metadata.Model.Converters
         #region Methods
         protected override bool FromDouble(double d, out Double result)
         {
-            result = (Double)d;
+            result = d;
             return true;
         }
 

@@ -450,8 +450,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
             {
                 foreach (IEnumeration enumeration in _enumerations)
                 {
-                    string enumScope = enumeration.Scope;
-                    if (String.Equals(enumScope, scope))
+                    if (String.Equals(enumeration.Scope, scope))
                     {
                         enumerations.Add(enumeration);
                     }
@@ -512,9 +511,9 @@ namespace LORVIVIO.Metadata.Model.Definitions
         /// </returns>
         public IStructure GetStructure(string name)
         {
-            string cleandName = name.TrimStart(new char[] { ':' });
+            string cleanedName = name.TrimStart(new char[] { ':' });
             IStructure structure = null;
-            if (_structureLookup.TryGetValue(cleandName, out structure))
+            if (_structureLookup.TryGetValue(cleanedName, out structure))
             {
                 return structure;
             }
@@ -537,8 +536,8 @@ namespace LORVIVIO.Metadata.Model.Definitions
         /// </returns>
         public bool GetStructure(string name, out IStructure structure)
         {
-            string cleandName = name.TrimStart(new char[] { ':' });
-            if (_structureLookup.TryGetValue(cleandName, out structure))
+            string cleanedName = name.TrimStart(new char[] { ':' });
+            if (_structureLookup.TryGetValue(cleanedName, out structure))
             {
                 return true;
             }
@@ -593,8 +592,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
             {
                 foreach (IStructure structure in _structures)
                 {
-                    string structScope = structure.Scope;
-                    if (String.Equals(structScope, scope))
+                    if (String.Equals(structure.Scope, scope))
                     {
                         structures.Add(structure);
                     }
@@ -1053,7 +1051,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
         /// </param>
         private void AddValidationResultToLog(ValidationResult result, ILog log)
         {
-            string addition = "{0} {1}({2},{3})";
+            string locationFormat = "{0} {1}({2},{3})";
 
             foreach (IValidationError error in result.Errors)
             {
@@ -1061,7 +1059,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
                 if (error.HasLocationInformation)
                 {
                     FileLocation location = error.Location;
-                    message = addition.FormatCurrent(
+                    message = locationFormat.FormatCurrent(
                         error.Message, location.FullPath, location.Line, location.Column);
                 }
                 else
@@ -1078,7 +1076,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
                 if (warning.HasLocationInformation)
                 {
                     FileLocation location = warning.Location;
-                    message = addition.FormatCurrent(
+                    message = locationFormat.FormatCurrent(
                         warning.Message, location.FullPath, location.Line, location.Column);
                 }
                 else
@@ -1158,7 +1156,6 @@ namespace LORVIVIO.Metadata.Model.Definitions
                     // Have to generate some constant values for this enumeration too
                     lock (_constants)
                     {
-                        string name = enumeration.DataType;
                         string numEnums = enumeration.EnumConstants.Count.ToStringInvariant();
                         bool empty = enumeration.EnumConstants.Count == 0;
                         long maxValue = empty ? 0 : long.MinValue;
@@ -1170,7 +1167,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
                             minValue = Math.Min(minValue, number);
                         }
 
-                        string memberBase = name;
+                        string memberBase = enumeration.DataType;
                         string numMembers = memberBase + "_NUM_ENUMS";
                         string maxValueStr = memberBase + "_MAX_VALUE";
                         string minValueStr = memberBase + "_MIN_VALUE";
@@ -1185,9 +1182,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
                     lock (_constants)
                     {
                         _constants.Add(constant);
-                        string name = constant.Name;
-                        string value = constant.Value;
-                        _converters.Constants.Add(name, value, constantType);
+                        _converters.Constants.Add(constant.Name, constant.Value, constantType);
                     }
                 }
                 else

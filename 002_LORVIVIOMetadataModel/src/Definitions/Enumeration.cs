@@ -258,8 +258,7 @@ namespace LORVIVIO.Metadata.Model.Definitions
             get { return GetGeneratorFromString(_valueGenerator); }
             set
             {
-                string newGenerator = GetStringFromGenerator(value);
-                SetProperty(ref _valueGenerator, newGenerator);
+                SetProperty(ref _valueGenerator, GetStringFromGenerator(value));
             }
         }
 
@@ -545,13 +544,11 @@ namespace LORVIVIO.Metadata.Model.Definitions
 
             if (RawDataType == null)
             {
-                string message = Resources.StringTable.MissingTypeAttributeError;
-                results.AddError(message, Location);
+                results.AddError(Resources.StringTable.MissingTypeAttributeError, Location);
             }
             else if (String.IsNullOrWhiteSpace(RawDataType))
             {
-                string message = Resources.StringTable.EmptyTypeAttributeError;
-                results.AddError(message, Location);
+                results.AddError(Resources.StringTable.EmptyTypeAttributeError, Location);
             }
 
             if (ValueGenerator == EnumValueGenerator.Unrecognised)

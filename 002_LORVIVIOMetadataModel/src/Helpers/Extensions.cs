@@ -36,8 +36,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
         /// </returns>
         public static T To<T>(this String s, T fallback, ConverterCollection converters)
         {
-            IConverter<T> converter = converters.GetConverter<T>();
-            return converter.Convert(s, fallback, Methods.Any);
+            return converters.GetConverter<T>().Convert(s, fallback, Methods.Any);
         }
 
         /// <summary>
@@ -65,8 +64,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
         public static T[] To<T>(
             this String s, int count, T fallback, ConverterCollection converters)
         {
-            IConverter<T> converter = converters.GetConverter<T>();
-            return converter.Convert(s, count, fallback, Methods.Any);
+            return converters.GetConverter<T>().Convert(s, count, fallback, Methods.Any);
         }
 
         /// <summary>
@@ -91,8 +89,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
         public static TryResult<T> TryTo<T>(
             this String s, T fallback, ConverterCollection converters)
         {
-            IConverter<T> converter = converters.GetConverter<T>();
-            return converter.TryConvert(s, fallback, Methods.Any);
+            return converters.GetConverter<T>().TryConvert(s, fallback, Methods.Any);
         }
 
         /// <summary>
@@ -120,8 +117,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
         public static TryResult<T[]> TryTo<T>(
             this String s, int count, T fallback, ConverterCollection converters)
         {
-            IConverter<T> converter = converters.GetConverter<T>();
-            return converter.TryConvert(s, count, fallback, Methods.Any);
+            return converters.GetConverter<T>().TryConvert(s, count, fallback, Methods.Any);
         }
 
         /// <summary>
@@ -154,8 +150,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
                 return true;
             }
 
-            TryResult<T> result = s.TryTo<T>(default(T), converters);
-            return result.Success;
+            return s.TryTo<T>(default(T), converters).Success;
         }
 
         /// <summary>
@@ -191,8 +186,7 @@ namespace LORVIVIO.Metadata.Model.Helpers
                 return true;
             }
 
-            TryResult<T[]> result = s.TryTo<T>(count, default(T), converters);
-            return result.Success;
+            return s.TryTo<T>(count, default(T), converters).Success;
         }
 
         /// <summary>

@@ -298,7 +298,7 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
             }
 
             // Strip all white space text elements.
-            bool isXmlElement = true;
+            bool isOutsideTag = true;
             // Characters are kept only from a '<' up to and including the next '>', and everything
             // between tags is dropped, including text that is not whitespace. For example, "<a>\n
             // <b/>\n</a>" becomes "<a><b/></a>".
@@ -307,24 +307,24 @@ namespace LORVIVIO.Metadata.Model.Definitions.Members
             {
                 // The flag starts true, so any text before the first '<' is dropped. On a '<' the
                 // flag turns false and copying starts with that character.
-                if (isXmlElement && innerXml[i] == '<')
+                if (isOutsideTag && innerXml[i] == '<')
                 {
-                    isXmlElement = false;
+                    isOutsideTag = false;
                 }
 
                 // Add the current character.
-                if (!isXmlElement)
+                if (!isOutsideTag)
                 {
                     newInnerXml += innerXml[i];
                 }
 
                 // We are in front of a xml tag or have got to the end of one. As white space isn't
                 // seen as important in xml escaping of the white space isn't requried.
-                if (!isXmlElement && innerXml[i] == '>')
+                if (!isOutsideTag && innerXml[i] == '>')
                 {
                     // After a '>' has been copied, the flag returns to true, so the characters
                     // that follow are skipped until the next '<'.
-                    isXmlElement = true;
+                    isOutsideTag = true;
                     continue;
                 }
             }
