@@ -177,8 +177,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public void SetToDefaultState()
         {
-            bool state = _inheritanceParent == null ? _defaultState : _inheritanceParent.IsChecked;
-            SetCheckedState(state);
+            SetCheckedState(_inheritanceParent == null ? _defaultState : _inheritanceParent.IsChecked);
         }
 
         /// <summary>

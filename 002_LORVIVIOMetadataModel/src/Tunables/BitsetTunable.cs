@@ -59,20 +59,20 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                 }
 
-                long tempValue = -1;
+                long bitValue = -1;
                 for (int n = 0; n < member.NumBits; n++)
                 {
-                    tempValue += 1;
+                    bitValue += 1;
                     string name = null;
-                    bool enumValue = false;
+                    bool associatedWithEnumValue = false;
                     if (memberValues != null && memberValues.EnumConstants.Count > n)
                     {
                         IEnumConstant value = memberValues.EnumConstants[n];
                         if (value != null)
                         {
                             name = value.Name;
-                            tempValue = value.Value;
-                            enumValue = true;
+                            bitValue = value.Value;
+                            associatedWithEnumValue = true;
                         }
                     }
 
@@ -90,8 +90,8 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     _items.Add(
                         new BitsetItem(name, isChecked, isChecked, this)
                         {
-                            AssociatedWithEnumValue = enumValue,
-                            Value = tempValue
+                            AssociatedWithEnumValue = associatedWithEnumValue,
+                            Value = bitValue
                         });
                 }
 
@@ -115,7 +115,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
                 if (!foundInEnum)
                 {
-                    TryResult<ulong> parsedVal = flag.TryTo<ulong>((ulong)0);
+                    TryResult<ulong> parsedVal = flag.TryTo<ulong>(0);
                     if (parsedVal.Success)
                     {
                         flagVal = parsedVal.Value;
@@ -171,20 +171,20 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                 }
 
-                long tempValue = -1;
+                long bitValue = -1;
                 for (int n = 0; n < numBits; n++)
                 {
-                    tempValue += 1;
+                    bitValue += 1;
                     string name = null;
-                    bool enumValue = false;
+                    bool associatedWithEnumValue = false;
                     if (memberValues != null && memberValues.EnumConstants.Count > n)
                     {
                         IEnumConstant value = memberValues.EnumConstants[n];
                         if (value != null)
                         {
                             name = value.Name;
-                            tempValue = value.Value;
-                            enumValue = true;
+                            bitValue = value.Value;
+                            associatedWithEnumValue = true;
                         }
                     }
 
@@ -202,8 +202,8 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     _items.Add(
                         new BitsetItem(name, false, isChecked, this)
                         {
-                            AssociatedWithEnumValue = enumValue,
-                            Value = tempValue
+                            AssociatedWithEnumValue = associatedWithEnumValue,
+                            Value = bitValue
                         });
                 }
             }
@@ -361,9 +361,8 @@ namespace LORVIVIO.Metadata.Model.Tunables
             else
             {
                 IEnumeration memberValues = this.BitsetMember.Values;
-                string flagString = this.BitsetMember.InitialValue;
 
-                string[] flags = flagString.SafeSplit(new char[] { '|', ' ' }, true);
+                string[] flags = this.BitsetMember.InitialValue.SafeSplit(new char[] { '|', ' ' }, true);
                 UInt64 result = 0;
                 foreach (string flag in flags)
                 {
@@ -382,7 +381,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
                     if (!foundInEnum)
                     {
-                        TryResult<ulong> parsedVal = flag.TryTo<ulong>((UInt64)0);
+                        TryResult<ulong> parsedVal = flag.TryTo<ulong>(0);
                         if (parsedVal.Success)
                         {
                             flagVal = parsedVal.Value;
@@ -491,8 +490,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
             if (this.BitsetMember.NumBits <= 0)
             {
-                string value = reader.ReadElementContentAsString();
-                _value = value.To<ulong>((ulong)0);
+                _value = reader.ReadElementContentAsString().To<ulong>(0);
             }
             else
             {

@@ -66,11 +66,9 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
         public static XElement CreateXElement(String elemName, bool value)
         {
-            XElement tuna = new XElement(elemName,
+            return new XElement(elemName,
                 new XAttribute("value", value.ToString())
                 );
-
-            return tuna;
         }
 
         /// <summary>

@@ -207,17 +207,17 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            BoolVTunable inheritsTo = newValue as BoolVTunable;
-            if (inheritsTo == null)
+            BoolVTunable parent = newValue as BoolVTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
-            PropertyChangedEventManager.AddHandler(inheritsTo, OnInheritedValueChanged, propertyName);
+            PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
 
             if (HasDefaultValue)
             {
-                _value = inheritsTo.Value;
+                _value = parent.Value;
                 NotifyPropertyChanged(propertyName);
             }
         }

@@ -304,15 +304,15 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     reader.MoveToAttribute(n);
 
                     string name = reader.LocalName;
-                    string innerText = reader.Value;
+                    string value = reader.Value;
 
                     if (String.Equals(name, "x"))
                     {
-                        TryResult<bool> result = innerText.TryTo<bool>(_values[0]);
+                        TryResult<bool> result = value.TryTo<bool>(_values[0]);
                         if (!result.Success)
                         {
                             string msg = StringTable.BoolVectorAttributeParseError;
-                            log.Warning(msg, "x", innerText, line, linePos);
+                            log.Warning(msg, "x", value, line, linePos);
                         }
 
                         _values[0] = result.Value;
@@ -320,11 +320,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                     else if (String.Equals(name, "y"))
                     {
-                        TryResult<bool> result = innerText.TryTo<bool>(_values[1]);
+                        TryResult<bool> result = value.TryTo<bool>(_values[1]);
                         if (!result.Success)
                         {
                             string msg = StringTable.BoolVectorAttributeParseError;
-                            log.Warning(msg, "y", innerText, line, linePos);
+                            log.Warning(msg, "y", value, line, linePos);
                         }
 
                         _values[1] = result.Value;
@@ -332,11 +332,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                     else if (String.Equals(name, "z"))
                     {
-                        TryResult<bool> result = innerText.TryTo<bool>(_values[2]);
+                        TryResult<bool> result = value.TryTo<bool>(_values[2]);
                         if (!result.Success)
                         {
                             string msg = StringTable.BoolVectorAttributeParseError;
-                            log.Warning(msg, "z", innerText, line, linePos);
+                            log.Warning(msg, "z", value, line, linePos);
                         }
 
                         _values[2] = result.Value;
@@ -344,11 +344,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                     else if (String.Equals(name, "w"))
                     {
-                        TryResult<bool> result = innerText.TryTo<bool>(_values[3]);
+                        TryResult<bool> result = value.TryTo<bool>(_values[3]);
                         if (!result.Success)
                         {
                             string msg = StringTable.BoolVectorAttributeParseError;
-                            log.Warning(msg, "w", innerText, line, linePos);
+                            log.Warning(msg, "w", value, line, linePos);
                         }
 
                         _values[3] = result.Value;

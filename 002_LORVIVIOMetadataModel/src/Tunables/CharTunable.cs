@@ -168,10 +168,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public override void ResetValueToDefaultCore()
         {
-            CharTunable inheritTo = InheritanceParent as CharTunable;
-            if (inheritTo != null)
+            CharTunable inherited = InheritanceParent as CharTunable;
+            if (inherited != null)
             {
-                Value = inheritTo.Value;
+                Value = inherited.Value;
                 return;
             }
 
@@ -253,17 +253,17 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            CharTunable inheritsTo = newValue as CharTunable;
-            if (inheritsTo == null)
+            CharTunable parent = newValue as CharTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
-            PropertyChangedEventManager.AddHandler(inheritsTo, OnInheritedValueChanged, propertyName);
+            PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
 
             if (HasDefaultValue)
             {
-                _value = inheritsTo.Value;
+                _value = parent.Value;
                 NotifyPropertyChanged(propertyName);
             }
         }

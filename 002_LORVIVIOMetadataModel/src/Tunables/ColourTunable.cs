@@ -203,16 +203,16 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            ColourTunable inheritsTo = newValue as ColourTunable;
-            if (inheritsTo == null)
+            ColourTunable parent = newValue as ColourTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
-            PropertyChangedEventManager.AddHandler(inheritsTo, OnInheritedValueChanged, propertyName);
+            PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
             if (HasDefaultValue)
             {
-                _value = inheritsTo.Value;
+                _value = parent.Value;
                 NotifyPropertyChanged(propertyName);
             }
         }

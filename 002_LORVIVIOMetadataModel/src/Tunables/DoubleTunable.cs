@@ -252,17 +252,17 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            DoubleTunable inheritsTo = newValue as DoubleTunable;
-            if (inheritsTo == null)
+            DoubleTunable parent = newValue as DoubleTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
-            PropertyChangedEventManager.AddHandler(inheritsTo, OnInheritedValueChanged, propertyName);
+            PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
 
             if (HasDefaultValue)
             {
-                _value = inheritsTo.Value;
+                _value = parent.Value;
                 NotifyPropertyChanged(propertyName);
             }
         }

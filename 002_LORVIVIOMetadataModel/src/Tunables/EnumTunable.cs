@@ -93,8 +93,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </returns>
         public static XElement CreateXElement(string elemName, string value)
         {
-            XElement element = new XElement(elemName, value);
-            return element;
+            return new XElement(elemName, value);
         }
 
         /// <summary>
@@ -226,16 +225,16 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            EnumTunable inheritsTo = newValue as EnumTunable;
-            if (inheritsTo == null)
+            EnumTunable parent = newValue as EnumTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
-            PropertyChangedEventManager.AddHandler(inheritsTo, OnInheritedValueChanged, propertyName);
+            PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
             if (HasDefaultValue)
             {
-                _value = inheritsTo.Value;
+                _value = parent.Value;
                 NotifyPropertyChanged(propertyName);
             }
         }

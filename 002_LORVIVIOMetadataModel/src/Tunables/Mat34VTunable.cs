@@ -349,7 +349,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         public override void Serialise(XmlWriter writer, bool serialiseDefaultTunables)
         {
             int depth = 0;
-            IModel model = this as IModel;
+            IModel model = this;
             TunableStructure parent = model as TunableStructure;
             string indentChars = (writer.Settings.NewLineChars + writer.Settings.IndentChars);
             while ((model != null) && (parent == null))
@@ -362,8 +362,8 @@ namespace LORVIVIO.Metadata.Model.Tunables
 
             StringBuilder valueString = new StringBuilder();
             int width = Mat34VMember.DimensionWidth;
-            int height = (width * Mat34VMember.DimensionHeight);
-            for (int n = 0; (n < height); )
+            int size = (width * Mat34VMember.DimensionHeight);
+            for (int n = 0; (n < size); )
             {
                 valueString.Append(indentChars);
                 List<String> values = new List<string>();
@@ -431,7 +431,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 foreach (String key in keys)
                 {
                     System.ComponentModel.PropertyChangedEventManager.RemoveHandler(
-                        (System.ComponentModel.INotifyPropertyChanged)oldValue, OnInheritedValueChanged, key);
+                        oldValue, OnInheritedValueChanged, key);
                 }
             }
 
@@ -450,7 +450,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 foreach (String key in keys)
                 {
                     System.ComponentModel.PropertyChangedEventManager.AddHandler(
-                        (System.ComponentModel.INotifyPropertyChanged)typedParent, OnInheritedValueChanged, key);
+                        typedParent, OnInheritedValueChanged, key);
                 }
 
                 if (this.HasDefaultValue)
@@ -521,9 +521,9 @@ namespace LORVIVIO.Metadata.Model.Tunables
             }
             catch (System.Exception ex)
             {
-                string exception = StringTable.MatrixTunableDeserialiseError;
-                exception = exception.FormatInvariant(ex.Message);
-                throw new MetadataException(exception);
+                string message = StringTable.MatrixTunableDeserialiseError;
+                message = message.FormatInvariant(ex.Message);
+                throw new MetadataException(message);
             }
         }
 

@@ -288,7 +288,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         {
             // Construct the indent the value needs
             int depth = 0;
-            IModel parent = this as IModel;
+            IModel parent = this;
             TunableStructure structure = parent as TunableStructure;
             string indent = writer.Settings.NewLineChars + writer.Settings.IndentChars;
             while (parent != null && structure == null)
@@ -390,35 +390,35 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Matrix44Tunable typed = newValue as Matrix44Tunable;
-            if (typed == null)
+            Matrix44Tunable parent = newValue as Matrix44Tunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
             foreach (String propertyName in members)
             {
-                PropertyChangedEventManager.AddHandler(typed, OnInheritedValueChanged, propertyName);
+                PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, propertyName);
             }
 
             if (this.HasDefaultValue)
             {
-                _values[0] = typed.XX;
-                _values[1] = typed.XY;
-                _values[2] = typed.XZ;
-                _values[3] = typed.XW;
-                _values[4] = typed.YX;
-                _values[5] = typed.YY;
-                _values[6] = typed.YZ;
-                _values[7] = typed.YW;
-                _values[8] = typed.ZX;
-                _values[9] = typed.ZY;
-                _values[10] = typed.ZZ;
-                _values[11] = typed.ZW;
-                _values[12] = typed.WX;
-                _values[13] = typed.WY;
-                _values[14] = typed.WZ;
-                _values[15] = typed.WW;
+                _values[0] = parent.XX;
+                _values[1] = parent.XY;
+                _values[2] = parent.XZ;
+                _values[3] = parent.XW;
+                _values[4] = parent.YX;
+                _values[5] = parent.YY;
+                _values[6] = parent.YZ;
+                _values[7] = parent.YW;
+                _values[8] = parent.ZX;
+                _values[9] = parent.ZY;
+                _values[10] = parent.ZZ;
+                _values[11] = parent.ZW;
+                _values[12] = parent.WX;
+                _values[13] = parent.WY;
+                _values[14] = parent.WZ;
+                _values[15] = parent.WW;
 
                 foreach (String propertyName in members)
                 {

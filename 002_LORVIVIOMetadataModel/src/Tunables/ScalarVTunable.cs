@@ -11,7 +11,6 @@ using LORVIVIO.Base;
 using LORVIVIO.Base.Extensions;
 using LORVIVIO.Base.Logging;
 using LORVIVIO.Editor;
-using sysXml = System.Xml;
 
 namespace LORVIVIO.Metadata.Model.Tunables
 {
@@ -81,7 +80,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// The log that deserialisation warnings are written to.
         /// </param>
         public ScalarVTunable(
-            sysXml.XmlReader reader, ScalarVMember member, ITunableParent parent, ILog log)
+            XmlReader reader, ScalarVMember member, ITunableParent parent, ILog log)
             : base(reader, member, parent)
         {
             this._value = member.InitialValue;

@@ -392,10 +392,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Unsigned16Tunable newInheritanceParent = this.InheritanceParent as Unsigned16Tunable;
-            if (newInheritanceParent != null)
+            Unsigned16Tunable inheritanceParent = this.InheritanceParent as Unsigned16Tunable;
+            if (inheritanceParent != null)
             {
-                _value = newInheritanceParent.Value;
+                _value = inheritanceParent.Value;
                 NotifyPropertyChanged("Value");
             }
         }

@@ -100,10 +100,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
         {
             get 
             {
-                Unsigned32Member value = Member as Unsigned32Member;
-                if (value != null)
+                Unsigned32Member member = Member as Unsigned32Member;
+                if (member != null)
                 {
-                    return value;
+                    return member;
                 }
 
                 return new Unsigned32Member(this.TunableStructure.Definition);
@@ -132,8 +132,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </param>
         public static XElement CreateXElement(string elemName, UInt32 value)
         {
-            XElement elem = new XElement(elemName, new XAttribute("value", value.ToStringInvariant()));
-            return elem;
+            return new XElement(elemName, new XAttribute("value", value.ToStringInvariant()));
         }
         #endregion
 
@@ -341,7 +340,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(
-                    (INotifyPropertyChanged)oldValue, OnInheritedValueChanged, name);
+                    oldValue, OnInheritedValueChanged, name);
             }
 
             if (newValue == null)
@@ -357,7 +356,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             }
 
             PropertyChangedEventManager.AddHandler(
-                    (INotifyPropertyChanged)parent, OnInheritedValueChanged, name);
+                    parent, OnInheritedValueChanged, name);
 
             if (HasDefaultValue)
             {
@@ -401,15 +400,15 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
 
-                String element = reader.GetAttribute("value");
-                if (element == null)
+                String valueString = reader.GetAttribute("value");
+                if (valueString == null)
                 {
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
                 else
                 {
                     uint defaultValue = Unsigned32Member.InitialValue;
-                    TryResult<uint> result = element.TryTo(defaultValue);
+                    TryResult<uint> result = valueString.TryTo(defaultValue);
                     _value = result.Value;
                 }
             }

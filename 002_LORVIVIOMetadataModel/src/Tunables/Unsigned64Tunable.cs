@@ -99,10 +99,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
         {
             get 
             {
-                Unsigned64Member value = Member as Unsigned64Member;
-                if (value != null)
+                Unsigned64Member member = Member as Unsigned64Member;
+                if (member != null)
                 {
-                    return value;
+                    return member;
                 }
 
                 return new Unsigned64Member(this.TunableStructure.Definition);
@@ -323,7 +323,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(
-                    (INotifyPropertyChanged)oldValue, OnInheritedValueChanged, name);
+                    oldValue, OnInheritedValueChanged, name);
             }
 
             if (newValue == null)
@@ -339,7 +339,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             }
 
             PropertyChangedEventManager.AddHandler(
-                    (INotifyPropertyChanged)parent, OnInheritedValueChanged, name);
+                    parent, OnInheritedValueChanged, name);
 
             if (HasDefaultValue)
             {
@@ -383,15 +383,15 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
 
-                String element = reader.GetAttribute("value");
-                if (element == null)
+                String valueString = reader.GetAttribute("value");
+                if (valueString == null)
                 {
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
                 else
                 {
                     ulong defaultValue = Unsigned64Member.InitialValue;
-                    TryResult<ulong> result = element.TryTo(defaultValue);
+                    TryResult<ulong> result = valueString.TryTo(defaultValue);
                     _value = result.Value;
                 }
             }

@@ -99,10 +99,10 @@ namespace LORVIVIO.Metadata.Model.Tunables
         {
             get 
             {
-                Unsigned8Member value = Member as Unsigned8Member;
-                if (value != null)
+                Unsigned8Member member = Member as Unsigned8Member;
+                if (member != null)
                 {
-                    return value;
+                    return member;
                 }
 
                 return new Unsigned8Member(this.TunableStructure.Definition);
@@ -323,7 +323,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             if (oldValue != null)
             {
                 PropertyChangedEventManager.RemoveHandler(
-                    (INotifyPropertyChanged)oldValue, OnInheritedValueChanged, name);
+                    oldValue, OnInheritedValueChanged, name);
             }
 
             if (newValue == null)
@@ -339,7 +339,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
             }
 
             PropertyChangedEventManager.AddHandler(
-                    (INotifyPropertyChanged)parent, OnInheritedValueChanged, name);
+                    parent, OnInheritedValueChanged, name);
 
             if (HasDefaultValue)
             {
@@ -383,15 +383,15 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
 
-                String element = reader.GetAttribute("value");
-                if (element == null)
+                String valueString = reader.GetAttribute("value");
+                if (valueString == null)
                 {
                     log.Warning(StringTable.IntegerAttributeCountError, lineNumber, linePos);
                 }
                 else
                 {
                     byte defaultValue = Unsigned8Member.InitialValue;
-                    TryResult<byte> result = element.TryTo(defaultValue);
+                    TryResult<byte> result = valueString.TryTo(defaultValue);
                     _value = result.Value;
                 }
             }

@@ -259,11 +259,11 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public override void ResetValueToDefaultCore()
         {
-            Vec2VTunable defaultValue = this.InheritanceParent as Vec2VTunable;
-            if (defaultValue != null)
+            Vec2VTunable inheritanceParent = this.InheritanceParent as Vec2VTunable;
+            if (inheritanceParent != null)
             {
-                this.X = defaultValue.X;
-                this.Y = defaultValue.Y;
+                this.X = inheritanceParent.X;
+                this.Y = inheritanceParent.Y;
             }
             else
             {

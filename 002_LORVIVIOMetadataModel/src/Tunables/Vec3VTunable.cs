@@ -274,12 +274,12 @@ namespace LORVIVIO.Metadata.Model.Tunables
         /// </summary>
         public override void ResetValueToDefaultCore()
         {
-            Vec3VTunable defaultValue = this.InheritanceParent as Vec3VTunable;
-            if (defaultValue != null)
+            Vec3VTunable inheritanceParent = this.InheritanceParent as Vec3VTunable;
+            if (inheritanceParent != null)
             {
-                this.X = defaultValue.X;
-                this.Y = defaultValue.Y;
-                this.Z = defaultValue.Z;
+                this.X = inheritanceParent.X;
+                this.Y = inheritanceParent.Y;
+                this.Z = inheritanceParent.Z;
             }
             else
             {

@@ -294,23 +294,23 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vec4VTunable vec4 = newValue as Vec4VTunable;
-            if (vec4 == null)
+            Vec4VTunable parent = newValue as Vec4VTunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
             foreach (string component in components)
             {
-                PropertyChangedEventManager.AddHandler(vec4, OnInheritedValueChanged, component);
+                PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, component);
             }
 
             if (HasDefaultValue)
             {
-                _values[0] = vec4.X;
-                _values[1] = vec4.Y;
-                _values[2] = vec4.Z;
-                _values[3] = vec4.W;
+                _values[0] = parent.X;
+                _values[1] = parent.Y;
+                _values[2] = parent.Z;
+                _values[3] = parent.W;
 
                 foreach (string component in components)
                 {
@@ -437,19 +437,19 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vec4VTunable defaultTunable = InheritanceParent as Vec4VTunable;
-            if (defaultTunable != null)
+            Vec4VTunable inheritanceParent = InheritanceParent as Vec4VTunable;
+            if (inheritanceParent != null)
             {
-                _values[0] = defaultTunable.X;
+                _values[0] = inheritanceParent.X;
                 NotifyPropertyChanged("X");
 
-                _values[1] = defaultTunable.Y;
+                _values[1] = inheritanceParent.Y;
                 NotifyPropertyChanged("Y");
 
-                _values[2] = defaultTunable.Z;
+                _values[2] = inheritanceParent.Z;
                 NotifyPropertyChanged("Z");
 
-                _values[3] = defaultTunable.W;
+                _values[3] = inheritanceParent.W;
                 NotifyPropertyChanged("W");
             }
         }

@@ -264,21 +264,21 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vector2Tunable v2 = newValue as Vector2Tunable;
-            if (v2 == null)
+            Vector2Tunable parent = newValue as Vector2Tunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
             foreach (string component in components)
             {
-                PropertyChangedEventManager.AddHandler(v2, OnInheritedValueChanged, component);
+                PropertyChangedEventManager.AddHandler(parent, OnInheritedValueChanged, component);
             }
 
             if (HasDefaultValue)
             {
-                _values[0] = v2.X;
-                _values[1] = v2.Y;
+                _values[0] = parent.X;
+                _values[1] = parent.Y;
 
                 foreach (string component in components)
                 {
@@ -381,13 +381,13 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vector2Tunable defaultTunable = InheritanceParent as Vector2Tunable;
-            if (defaultTunable != null)
+            Vector2Tunable inheritanceParent = InheritanceParent as Vector2Tunable;
+            if (inheritanceParent != null)
             {
-                _values[0] = defaultTunable.X;
+                _values[0] = inheritanceParent.X;
                 NotifyPropertyChanged("X");
 
-                _values[1] = defaultTunable.Y;
+                _values[1] = inheritanceParent.Y;
                 NotifyPropertyChanged("Y");
             }
         }

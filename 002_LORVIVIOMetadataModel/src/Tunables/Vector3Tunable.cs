@@ -238,20 +238,20 @@ namespace LORVIVIO.Metadata.Model.Tunables
             string minimumStr = Vector3Member.Minimum.ToStringInvariant();
             float maximum = this.Vector3Member.Maximum;
             float minimum = this.Vector3Member.Minimum;
-            string errorTemplate = StringTable.GreaterThanMaximum;
-            string errorTemplate2 = StringTable.LessThanMinimum;
+            string greaterThanMaximumFormat = StringTable.GreaterThanMaximum;
+            string lessThanMinimumFormat = StringTable.LessThanMinimum;
             for (int n = 0; n < _values.Length; n++)
             {
                 if (_values[n] > maximum)
                 {
                     string valueStr = _values[n].ToStringInvariant();
-                    string error = errorTemplate.FormatInvariant(valueStr, maximumStr);
+                    string error = greaterThanMaximumFormat.FormatInvariant(valueStr, maximumStr);
                     result.AddError(componentNames[n], error);
                 }
                 if (_values[n] < minimum)
                 {
                     string valueStr = _values[n].ToStringInvariant();
-                    string error = errorTemplate2.FormatInvariant(valueStr, minimumStr);
+                    string error = lessThanMinimumFormat.FormatInvariant(valueStr, minimumStr);
                     result.AddError(componentNames[n], error);
                 }
             }
@@ -276,22 +276,22 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vector3Tunable other = newValue as Vector3Tunable;
-            if (other == null)
+            Vector3Tunable parent = newValue as Vector3Tunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
             foreach (string property in properties)
             {
-                PropertyChangedEventManager.AddHandler(other, this.OnInheritedValueChanged, property);
+                PropertyChangedEventManager.AddHandler(parent, this.OnInheritedValueChanged, property);
             }
 
             if (HasDefaultValue)
             {
-                _values[0] = other.X;
-                _values[1] = other.Y;
-                _values[2] = other.Z;
+                _values[0] = parent.X;
+                _values[1] = parent.Y;
+                _values[2] = parent.Z;
 
                 foreach (string property in properties)
                 {
@@ -367,8 +367,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                 }
 
-                int requiredNumAttributes = Vector3Member.Dimension;
-                if (completedCount != requiredNumAttributes)
+                if (completedCount != Vector3Member.Dimension)
                 {
                     string message = StringTable.Vector3dTunableDataMissingError;
                     log.Warning(message, lineNumber, linePosition);

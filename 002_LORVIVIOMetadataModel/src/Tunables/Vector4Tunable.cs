@@ -253,20 +253,20 @@ namespace LORVIVIO.Metadata.Model.Tunables
             string minimumStr = Vector4Member.Minimum.ToStringInvariant();
             float maximum = this.Vector4Member.Maximum;
             float minimum = this.Vector4Member.Minimum;
-            string errorTemplate = StringTable.GreaterThanMaximum;
-            string errorTemplate2 = StringTable.LessThanMinimum;
+            string greaterThanMaximumFormat = StringTable.GreaterThanMaximum;
+            string lessThanMinimumFormat = StringTable.LessThanMinimum;
             for (int n = 0; n < _values.Length; n++)
             {
                 if (_values[n] > maximum)
                 {
                     string valueStr = _values[n].ToStringInvariant();
-                    string error = errorTemplate.FormatInvariant(valueStr, maximumStr);
+                    string error = greaterThanMaximumFormat.FormatInvariant(valueStr, maximumStr);
                     result.AddError(componentNames[n], error);
                 }
                 if (_values[n] < minimum)
                 {
                     string valueStr = _values[n].ToStringInvariant();
-                    string error = errorTemplate2.FormatInvariant(valueStr, minimumStr);
+                    string error = lessThanMinimumFormat.FormatInvariant(valueStr, minimumStr);
                     result.AddError(componentNames[n], error);
                 }
             }
@@ -291,23 +291,23 @@ namespace LORVIVIO.Metadata.Model.Tunables
                 return;
             }
 
-            Vector4Tunable other = newValue as Vector4Tunable;
-            if (other == null)
+            Vector4Tunable parent = newValue as Vector4Tunable;
+            if (parent == null)
             {
                 throw new NotSupportedException("Only the smae type can be an inheritance parent.");
             }
 
             foreach (string property in properties)
             {
-                PropertyChangedEventManager.AddHandler(other, this.OnInheritedValueChanged, property);
+                PropertyChangedEventManager.AddHandler(parent, this.OnInheritedValueChanged, property);
             }
 
             if (HasDefaultValue)
             {
-                _values[0] = other.X;
-                _values[1] = other.Y;
-                _values[2] = other.Z;
-                _values[3] = other.W;
+                _values[0] = parent.X;
+                _values[1] = parent.Y;
+                _values[2] = parent.Z;
+                _values[3] = parent.W;
 
                 foreach (string property in properties)
                 {
@@ -395,8 +395,7 @@ namespace LORVIVIO.Metadata.Model.Tunables
                     }
                 }
 
-                int requiredNumAttributes = Vector4Member.Dimension;
-                if (completedCount != requiredNumAttributes)
+                if (completedCount != Vector4Member.Dimension)
                 {
                     string message = StringTable.Vector4dTunableDataMissingError;
                     log.Warning(message, lineNumber, linePosition);
